@@ -1,0 +1,62 @@
+using myOleDbExpress.MSSQL.ServerInfo;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.OleDb;
+using System.Data.Sql;
+using System.Linq;
+using System.Text;
+
+namespace myOleDbExpress
+{
+    public static class StaticFunctions
+    {
+        public static myOleDbExpress.MSSQL.ServerInfo.SQlServerNamesDataTable GetSQLServersNames()
+        {
+            myOleDbExpress.MSSQL.ServerInfo.SQlServerNamesDataTable ServersNames = new myOleDbExpress.MSSQL.ServerInfo.SQlServerNamesDataTable();
+
+            // This broadcasts on the network and waits for replies, so it can block and miss slow
+            // instances.
+            var servers = SqlDataSourceEnumerator.Instance.GetDataSources();
+            ServersNames.Merge(servers);
+            return ServersNames;
+        }
+        public static string GetSQLScript_Table(OleDbConnection conn,string TableName)
+        {
+            // An already open connection is reused; one opened here stays open for the caller.
+            if (conn.State != ConnectionState.Open)
+            {
+                conn.Open();
+            }
+            DataTable dataTable = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Columns, new object[0]);
+            DataTable dataTable2 = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Primary_Keys, new object[0]);
+
+            StringBuilder sqls = new StringBuilder();
+
+
+            sqls.Append("CREATE TABLE [" + TableName +"] " + "\r\n" + "\t");
+            // Doubling quotes escapes the name for Select: O'Hara becomes TABLE_NAME='O''Hara'. A
+            // null name filters on an empty string.
+            string FilterTableName = (TableName ?? "").Replace("'", "''");
+            // Sorting by ORDINAL_POSITION keeps declared column order.
+            List<DataRow> TableColumns = dataTable.Select("TABLE_NAME='" + FilterTableName + "'", "ORDINAL_POSITION").ToList();
+            List<DataRow> TablePrimaryKey = dataTable2.Select("TABLE_NAME='" + FilterTableName + "'").ToList();
+            string PrimaryKeyName = "";
+            if (TablePrimaryKey.Count > 0)
+            {
+                PrimaryKeyName = TablePrimaryKey[0]["COLUMN_NAME"].ToString();
+            }
+            for (int i = 0; i < TableColumns.Count; i++)
+            {
+
+                sqls.Append("[" + TableColumns[i]["COLUMN_NAME"].ToString() + "]");
+                if (PrimaryKeyName == TableColumns[i]["COLUMN_NAME"].ToString())
+                {
+                    sqls.Append(" PRIMARY KEY ");
+                }
+            }
+            return sqls.ToString();
+
+        }
+    }
+}
