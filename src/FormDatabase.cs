@@ -8,7 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using DataSetStructs;
+using static myOleDbExpress.DataSetStructs;
 using myOleDbExpress.Properties;
 using myOleDbExpress.SyntaxHighlightingTextBox;
 using ActiveDatabaseSoftware.ActiveQueryBuilder;

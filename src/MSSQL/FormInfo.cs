@@ -1,0 +1,12 @@
+// Compile-only placeholder from the build skeleton: its behaviour is written under its own issue.
+using System;
+using System.Data.OleDb;
+using System.Windows.Forms;
+
+namespace myOleDbExpress.MSSQL
+{
+	public class FormInfo : Form
+	{
+		public FormInfo(OleDbConnection conn) { throw new NotImplementedException(); }
+	}
+}

@@ -1,0 +1,13 @@
+// Compile-only placeholder from the build skeleton: its behaviour is written under its own issue.
+using System;
+using System.Data.OleDb;
+using System.Windows.Forms;
+
+namespace myOleDbExpress.MSSQL
+{
+	public class FormScriptSQLObjects : Form
+	{
+		public enum ExportType { Structure, Data }
+		public FormScriptSQLObjects(ExportType type, OleDbConnection conn, string dbName) { throw new NotImplementedException(); }
+	}
+}
