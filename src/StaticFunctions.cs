@@ -31,10 +31,13 @@ namespace myOleDbExpress
             DataTable dataTable = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Columns, new object[0]);
             DataTable dataTable2 = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Primary_Keys, new object[0]);
 
+            DataSet dsTypes = new DataSet();
+            dsTypes.Tables.Add(conn.GetOleDbSchemaTable(OleDbSchemaGuid.Provider_Types, new object[0]));
+            DataSetStructs.ColumnDefDataTable columnDefs = new DataSetStructs().ColumnDef;
             StringBuilder sqls = new StringBuilder();
 
 
-            sqls.Append("CREATE TABLE [" + TableName +"] " + "\r\n" + "\t");
+            sqls.Append("CREATE TABLE [" + TableName +"] (" + "\r\n" + "\t");
             // Doubling quotes escapes the name for Select: O'Hara becomes TABLE_NAME='O''Hara'. A
             // null name filters on an empty string.
             string FilterTableName = (TableName ?? "").Replace("'", "''");
@@ -49,13 +52,17 @@ namespace myOleDbExpress
             for (int i = 0; i < TableColumns.Count; i++)
             {
 
-                sqls.Append("[" + TableColumns[i]["COLUMN_NAME"].ToString() + "]");
+                // Each column gets the provider type that FormDatabase picks, its size, and NULL or NOT NULL.
+                DataSetStructs.ColumnDefRow cdr = columnDefs.AddColumnDefRow("", "", true, null);
+                FormDatabase.SetTypeAndLength(cdr, TableColumns[i], dsTypes);
+                sqls.Append((i > 0 ? ",\r\n\t" : "") + "[" + TableColumns[i]["COLUMN_NAME"].ToString() + "] " + cdr.DataType +
+                    (cdr.IsSizeNull() ? "" : "(" + cdr.Size + ")") + ((bool)TableColumns[i]["IS_NULLABLE"] ? " NULL" : " NOT NULL"));
                 if (PrimaryKeyName == TableColumns[i]["COLUMN_NAME"].ToString())
                 {
                     sqls.Append(" PRIMARY KEY ");
                 }
             }
-            return sqls.ToString();
+            return sqls.Append("\r\n)").ToString();
 
         }
     }

@@ -489,7 +489,7 @@ namespace myOleDbExpress.MSSQL
             scriptAllObjectToolStripMenuItem.Visible = !ctxAttachVisible;
             infoToolStripMenuItem1.Visible = ctxAttachVisible;
             renameToolStripMenuItem.Visible = !ctxAttachVisible;
-            databaseInfoToolStripMenuItem.Visible = !ctxAttachVisible;
+            databaseInfoToolStripMenuItem.Visible = jobsToolStripMenuItem.Visible = !ctxAttachVisible;
 
             ctxOpen.Visible = ctxDetach.Visible = ctxDrop.Visible = ctxShrink.Visible =
                 ((treeViewObjects.SelectedNode != null) && (treeViewObjects.SelectedNode.Parent == databasesNode));
@@ -1142,6 +1142,7 @@ namespace myOleDbExpress.MSSQL
         private ToolStripMenuItem dataToLocalXMLToolStripMenuItem;
         private ToolStripMenuItem structureToLocalSqlScriptsToolStripMenuItem;
         private ToolStripMenuItem databaseInfoToolStripMenuItem;
+        private ToolStripMenuItem jobsToolStripMenuItem;
 
         private void InitializeComponent()
         {
@@ -1180,6 +1181,7 @@ namespace myOleDbExpress.MSSQL
             this.mainOptions = new System.Windows.Forms.ToolStripMenuItem();
             this.mainOptShrinkBackup = new System.Windows.Forms.ToolStripMenuItem();
             this.databaseInfoToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.jobsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.contextMenuStrip1.SuspendLayout();
             this.mainMenu.SuspendLayout();
             this.SuspendLayout();
@@ -1214,7 +1216,8 @@ namespace myOleDbExpress.MSSQL
             this.refreshToolStripMenuItem,
             this.infoToolStripMenuItem1,
             this.scriptAllObjectToolStripMenuItem,
-            this.databaseInfoToolStripMenuItem});
+            this.databaseInfoToolStripMenuItem,
+            this.jobsToolStripMenuItem});
             this.contextMenuStrip1.Name = "contextMenuStrip1";
             this.contextMenuStrip1.Size = new System.Drawing.Size(184, 334);
             this.contextMenuStrip1.Opening += new System.ComponentModel.CancelEventHandler(this.contextMenuStrip1_Opening);
@@ -1504,6 +1507,8 @@ namespace myOleDbExpress.MSSQL
             this.databaseInfoToolStripMenuItem.Size = new System.Drawing.Size(183, 22);
             this.databaseInfoToolStripMenuItem.Text = "Database info";
             this.databaseInfoToolStripMenuItem.Click += new System.EventHandler(this.databaseInfoToolStripMenuItem_Click);
+            this.jobsToolStripMenuItem.Text = "Jobs";
+            this.jobsToolStripMenuItem.Click += new System.EventHandler(this.jobsToolStripMenuItem_Click);
             // 
             // SqlServerObjects
             // 
