@@ -1,0 +1,308 @@
+using System;
+using System.Data;
+using System.Data.OleDb;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using myOleDbExpress.MSSQL;
+using NUnit.Framework;
+
+namespace myOleDbExpress.Tests
+{
+	/// <summary>
+	/// The jobs of Tools > Manage SQL server databases, run on a stand-in server of their own.
+	/// </summary>
+	public class ServerDialogsTests
+	{
+		string server, folder;
+		FormMain main;
+		SqlServerObjects objects;
+
+		[SetUp]
+		public void SetUp()
+		{
+			server = "sd" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			folder = Path.Combine(Path.GetTempPath(), server + "-out");
+			Directory.CreateDirectory(folder);
+			main = new FormMain();
+			objects = new SqlServerObjects(new OleDbConnection(ConnString("master")));
+			objects.MdiParent = main;
+		}
+
+		[TearDown]
+		public void TearDown()
+		{
+			objects.Dispose();
+			main.Dispose();
+			Directory.Delete(folder, true);
+			string root = Path.GetDirectoryName(Sql("master", "SELECT filename FROM sysfiles").ToString());
+			if (Directory.Exists(root)) Directory.Delete(root, true);
+		}
+
+		string ConnString(string db)
+		{
+			return "Provider=SQLOLEDB.1;Data Source=" + server + ";Integrated Security=SSPI;Initial Catalog=" + db + ";";
+		}
+
+		/// <summary>Runs a batch on a database and returns the first value it gives.</summary>
+		object Sql(string db, string sql, params object[] values)
+		{
+			using (var conn = new OleDbConnection(ConnString(db)))
+			using (var cmd = new OleDbCommand(sql, conn))
+			{
+				foreach (object v in values) cmd.Parameters.AddWithValue("@p", v);
+				conn.Open();
+				return cmd.ExecuteScalar();
+			}
+		}
+
+		TreeNode Node(params string[] path)
+		{
+			TreeNodeCollection nodes = TestUtil.Get<TreeView>(objects, "treeViewObjects").Nodes;
+			TreeNode node = null;
+			foreach (string text in path)
+			{
+				node = nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == text);
+				if (node == null) return null;
+				nodes = node.Nodes;
+			}
+			return node;
+		}
+
+		void Select(params string[] path)
+		{
+			TestUtil.Get<TreeView>(objects, "treeViewObjects").SelectedNode = Node(path);
+		}
+
+		static T Ctl<T>(Form f, string name) where T : Control
+		{
+			return TestUtil.Get<T>(f, name);
+		}
+
+		void NewDatabase(string name, string batch = null)
+		{
+			Sql("master", "CREATE DATABASE [" + name + "]");
+			if (batch != null)
+				foreach (string s in batch.Split(new[] { "\nGO\n" }, StringSplitOptions.None))
+					Sql(name, s);
+			TestUtil.Click(objects, "refreshToolStripMenuItem_Click");
+		}
+
+		[Test]
+		public void AttachPicksTheDetachedFileOnTheServerAndShowsTheDatabase()
+		{
+			NewDatabase("Sales", "CREATE TABLE t (id int)");
+			string mdf = Sql("Sales", "SELECT filename FROM sysfiles WHERE fileid = 1").ToString().Trim();
+			Sql("master", "EXEC sp_detach_db N'Sales'");
+			File.WriteAllText(Path.Combine(Path.GetDirectoryName(mdf), "notes.txt"), "x");
+			TestUtil.Click(objects, "refreshToolStripMenuItem_Click");
+			Assert.IsNull(Node("Databases", "Sales"));
+
+			string[] listed = null;
+			TestUtil.WithDialogs(() => TestUtil.Click(objects, "attachDb_Click"),
+				f =>
+				{
+					// Browse down from the server's drive to the file's folder; Up stays on the drive.
+					var list = Ctl<ListView>(f, "listViewFiles");
+					TestUtil.Click(f, "buttonUp_Click");
+					string dir = TestUtil.Get<string>(f, "SelectedDirectory");
+					Assert.AreEqual(Ctl<ComboBox>(f, "comboBoxDrives").SelectedItem, dir);
+					Assert.IsTrue(mdf.StartsWith(dir), dir);
+					foreach (string part in Path.GetDirectoryName(mdf).Substring(dir.Length).Split(new[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries))
+					{
+						list.Items.Cast<ListViewItem>().First(i => i.Text == part).Selected = true;
+						TestUtil.Press("Open")(f);
+					}
+					listed = list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+					var filter = ((SqlOpenFileDialog)f).comboBoxFilter;
+					filter.SelectedIndex = filter.Items.Count - 1;
+					Assert.IsTrue(list.Items.Cast<ListViewItem>().Any(i => i.Text == "notes.txt"));
+					filter.SelectedIndex = 0;
+					list.Items.Cast<ListViewItem>().First(i => i.Text == Path.GetFileName(mdf)).Selected = true;
+					TestUtil.Press("Open")(f);
+				},
+				TestUtil.Fill(f =>
+				{
+					var attach = (FormSqlAttachDb)f;
+					Assert.AreEqual("Sales", attach.textBoxDbName.Text);
+					CollectionAssert.Contains(attach.ListFiles.Items, mdf);
+					attach.textBoxDbName.Text = "Sales2";
+				}));
+			CollectionAssert.Contains(listed, Path.GetFileName(mdf));
+			CollectionAssert.DoesNotContain(listed, "notes.txt");
+			Assert.IsNotNull(Node("Databases", "Sales2"));
+			Assert.AreEqual(0, Convert.ToInt32(Sql("Sales2", "SELECT COUNT(*) FROM t")));
+		}
+
+		[Test]
+		public void AddNewDatabaseCreatesItAndKeepsTheDialogOnAnError()
+		{
+			TestUtil.WithDialogs(() => TestUtil.Click(objects, "addNewDatabase_Click"),
+				TestUtil.Fill(f => Ctl<TextBox>(f, "textBoxName").Text = "Fresh", "Create"));
+			Assert.IsNotNull(Node("Databases", "Fresh"));
+
+			Form add = null;
+			TestUtil.WithDialogs(() => TestUtil.Click(objects, "toolAddNewDatabase_Click"),
+				TestUtil.Fill(f => { add = f; Ctl<TextBox>(f, "textBoxName").Text = "Fresh"; }, "Create"),
+				f => { TestUtil.Press("OK")(f); add.DialogResult = DialogResult.Cancel; });
+			Assert.AreEqual(1, Node("Databases").Nodes.Cast<TreeNode>().Count(n => n.Text == "Fresh"));
+		}
+
+		[Test]
+		public void RenameDatabaseShowsTheNewName()
+		{
+			NewDatabase("OldName");
+			Select("Databases", "OldName");
+			TestUtil.WithDialogs(() => TestUtil.Click(objects, "renameToolStripMenuItem_Click"),
+				TestUtil.Fill(f => TestUtil.Controls(f).OfType<TextBox>().First().Text = "NewName"));
+			Assert.IsNull(Node("Databases", "OldName"));
+			Assert.IsNotNull(Node("Databases", "NewName"));
+		}
+
+		[Test]
+		public void AddSqlAndWindowsLoginsShowUnderLogins()
+		{
+			TestUtil.WithDialogs(() => TestUtil.Click(objects, "addLogin_Click"),
+				TestUtil.Fill(f =>
+				{
+					var login = (FormAddUser)f;
+					login.rbSQL.Checked = true;
+					login.textBoxUsername.Text = "clerk";
+					login.textBoxPwd.Text = "s3cret";
+				}));
+			Assert.IsNotNull(Node("Logins", "clerk"));
+
+			string picked = null;
+			TestUtil.WithDialogs(() => TestUtil.Click(objects, "addLogin_Click"),
+				TestUtil.Fill(f =>
+				{
+					var login = (FormAddUser)f;
+					TestUtil.Controls(f).OfType<RadioButton>().First(r => r != login.rbSQL).Checked = true;
+					login.textBoxUsername.Text = "before";
+					TestUtil.Press("...")(f);
+					Assert.AreEqual("before", login.textBoxUsername.Text, "a cancelled picker keeps the name");
+					TestUtil.Press("...")(f);
+					Assert.AreEqual(picked, login.textBoxUsername.Text);
+				}),
+				TestUtil.Press("Cancel"),
+				f =>
+				{
+					var list = TestUtil.Controls(f).OfType<ListView>().First();
+					list.Items[0].Selected = true;
+					picked = list.Items[0].Text;
+					TestUtil.Press("OK")(f);
+				});
+			Assert.IsNotNull(Node("Logins", picked));
+			Assert.AreNotEqual(5, Node("Logins", picked).ImageIndex, "shown as a Windows account");
+		}
+
+		[Test]
+		public void MappingGrantsAccessAndRolesAndLoadsThemBack()
+		{
+			NewDatabase("Shop");
+			Sql("master", "EXEC sp_addlogin N'seller', N'pw'");
+			TestUtil.Click(objects, "refreshToolStripMenuItem_Click");
+			Select("Logins", "seller");
+			TestUtil.WithDialogs(() => TestUtil.Click(objects, "mapping_Click"),
+				TestUtil.Fill(f =>
+				{
+					var ds = ((FormUserMapping)f).dsUserMapping;
+					Assert.IsTrue(ds.Database.Rows.Cast<DataRow>().All(r => r.RowState == DataRowState.Unchanged));
+					var shop = (DataSetUserMapping.DatabaseRow)ds.Database.Rows.Find("Shop");
+					Assert.IsFalse(shop.access);
+					shop.access = true;
+					ds.Role.Select("dbName = 'Shop' AND roleName = 'db_datareader'").Cast<DataSetUserMapping.RoleRow>().Single().assigned = true;
+				}));
+			Assert.IsNotNull(Node("Databases", "Shop", "Users", "seller"));
+
+			DataSetUserMapping loaded = new FormUserMapping(new OleDbConnection(ConnString("master")), "seller").dsUserMapping;
+			Assert.IsTrue(((DataSetUserMapping.DatabaseRow)loaded.Database.Rows.Find("Shop")).access);
+			CollectionAssert.AreEqual(new[] { "db_datareader" }, loaded.Role.Select("dbName = 'Shop' AND assigned = true").Select(r => r["roleName"]).ToArray());
+		}
+
+		[Test]
+		public void ServerAndDatabaseInfoShowTheirProperties()
+		{
+			NewDatabase("Facts");
+			string[] lines = null;
+			TestUtil.WithDialogs(() => TestUtil.Click(objects, "infoToolStripMenuItem1_Click"),
+				f => { lines = Lines(f); TestUtil.Press("Close")(f); });
+			Assert.That(lines, Has.Some.StartsWith("ProductVersion=").And.Some.StartsWith("Version=Microsoft SQL Server"));
+
+			Select("Databases", "Facts");
+			int files = 0;
+			TestUtil.WithDialogs(() => TestUtil.Click(objects, "databaseInfoToolStripMenuItem_Click"),
+				f => { lines = Lines(f); files = Ctl<DataGridView>(f, "gridFiles").Rows.Count; TestUtil.Press("Close")(f); });
+			CollectionAssert.Contains(lines, "name=Facts");
+			Assert.Greater(files, 0);
+		}
+
+		static string[] Lines(Form f)
+		{
+			return Ctl<ListView>(f, "listViewInfo").Items.Cast<ListViewItem>().Select(i => i.Text + "=" + i.SubItems[1].Text.Trim()).ToArray();
+		}
+
+		const string ShopSchema = "CREATE TABLE Item (id int NOT NULL PRIMARY KEY, name nvarchar(40) NOT NULL, price decimal(10,2) NULL)\nGO\n" +
+			"INSERT INTO Item (id, name, price) VALUES (1, N'Tea', 2.50)\nGO\n" +
+			"CREATE VIEW Cheap AS SELECT name FROM Item WHERE price < 3\nGO\n" +
+			"CREATE PROCEDURE ItemCount AS SELECT COUNT(*) FROM Item";
+
+		FormScriptSQLObjects Export(string handler)
+		{
+			Select("Databases", "Shop");
+			TestUtil.Click(objects, handler);
+			var export = main.MdiChildren.OfType<FormScriptSQLObjects>().Last();
+			Ctl<TextBox>(export, "textBoxFolder").Text = folder;
+			TestUtil.Click(export, "buttonExport_Click");
+			return export;
+		}
+
+		[Test]
+		public void ExportStructureWritesScriptsThatRun()
+		{
+			NewDatabase("Shop", ShopSchema);
+			Export("structureToLocalSqlScriptsToolStripMenuItem_Click");
+			string table = File.ReadAllText(Path.Combine(folder, "Item.sql"));
+			StringAssert.Contains("CREATE VIEW Cheap", File.ReadAllText(Path.Combine(folder, "Cheap.sql")));
+			StringAssert.Contains("CREATE PROCEDURE ItemCount", File.ReadAllText(Path.Combine(folder, "ItemCount.sql")));
+
+			Sql("master", "CREATE DATABASE [Copy]");
+			Sql("Copy", table);
+			Sql("Copy", "INSERT INTO Item (id, name, price) VALUES (7, N'Milk', 1.25)");
+			Assert.Throws<OleDbException>(() => Sql("Copy", "INSERT INTO Item (id, name) VALUES (7, N'Again')"), "primary key");
+			Assert.Throws<OleDbException>(() => Sql("Copy", "INSERT INTO Item (id) VALUES (8)"), "NOT NULL");
+			Assert.AreEqual(1.25m, Convert.ToDecimal(Sql("Copy", "SELECT price FROM Item")));
+		}
+
+		[Test]
+		public void ExportDataWritesAnXmlFileATable()
+		{
+			NewDatabase("Shop", ShopSchema);
+			Export("dataToLocalXMLToolStripMenuItem_Click");
+			var back = new DataTable();
+			back.ReadXml(Path.Combine(folder, "Item.xml"));
+			Assert.AreEqual("Tea", back.Rows.Cast<DataRow>().Single()["name"]);
+			Assert.AreEqual(new[] { "Item.xml" }, Directory.GetFiles(folder).Select(Path.GetFileName).ToArray());
+		}
+
+		[Test]
+		public void JobsListsTheJobsWithAStepInTheDatabase()
+		{
+			NewDatabase("Night");
+			Sql("msdb", "EXEC msdb.dbo.sp_add_job @job_name = N'Cleanup'");
+			Sql("msdb", "EXEC msdb.dbo.sp_add_jobstep @job_name = N'Cleanup', @step_name = N'purge', @database_name = N'Night', @command = N'DELETE FROM t'");
+			Sql("msdb", "EXEC msdb.dbo.sp_add_job @job_name = N'Other'");
+			Sql("msdb", "EXEC msdb.dbo.sp_add_jobstep @job_name = N'Other', @step_name = N'x', @database_name = N'master', @command = N'SELECT 1'");
+
+			Select("Databases", "Night");
+			var menu = TestUtil.Get<ContextMenuStrip>(objects, "contextMenuStrip1");
+			TestUtil.Call(objects, "contextMenuStrip1_Opening", menu, new System.ComponentModel.CancelEventArgs());
+			var item = menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "Jobs");
+			Assert.IsTrue(item.Available);
+			string[] jobs = null;
+			TestUtil.WithDialogs(() => item.PerformClick(),
+				f => { jobs = Ctl<DataGridView>(f, "gridJobs").Rows.Cast<DataGridViewRow>().Select(r => r.Cells["job_name"].Value.ToString()).ToArray(); TestUtil.Press("Close")(f); });
+			CollectionAssert.AreEqual(new[] { "Cleanup" }, jobs);
+		}
+	}
+}
