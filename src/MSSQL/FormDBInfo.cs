@@ -19,9 +19,10 @@ namespace myOleDbExpress.MSSQL
             DataSet info = new DataSet();
             try
             {
-                using (OleDbDataAdapter da = new OleDbDataAdapter("EXEC master.dbo.sp_helpdb ?", conn))
+                using (OleDbCommand cmd = new OleDbCommand("EXEC master.dbo.sp_helpdb ?", conn))
+                using (OleDbDataAdapter da = new OleDbDataAdapter(cmd))
                 {
-                    da.SelectCommand.Parameters.AddWithValue("@dbname", dbName);
+                    cmd.Parameters.AddWithValue("@dbname", dbName);
                     // The first result is the database, the second its files.
                     da.Fill(info);
                 }

@@ -20,12 +20,13 @@ namespace myOleDbExpress.MSSQL
             DataTable jobs = new DataTable();
             try
             {
-                using (OleDbDataAdapter da = new OleDbDataAdapter(
+                using (OleDbCommand cmd = new OleDbCommand(
                     "SELECT j.name AS job_name, j.enabled, s.step_id, s.step_name, s.subsystem, s.command " +
                     "FROM msdb.dbo.sysjobs j INNER JOIN msdb.dbo.sysjobsteps s ON s.job_id = j.job_id " +
                     "WHERE s.database_name = ? ORDER BY j.name, s.step_id", conn))
+                using (OleDbDataAdapter da = new OleDbDataAdapter(cmd))
                 {
-                    da.SelectCommand.Parameters.AddWithValue("@db", dbName);
+                    cmd.Parameters.AddWithValue("@db", dbName);
                     // Fill opens and closes the connection itself when it is closed.
                     da.Fill(jobs);
                 }

@@ -65,11 +65,12 @@ namespace myOleDbExpress.MSSQL
         private static DataTable Query(OleDbConnection conn, string sql, string userName)
         {
             DataTable table = new DataTable();
-            using (OleDbDataAdapter da = new OleDbDataAdapter(sql, conn))
+            using (OleDbCommand cmd = new OleDbCommand(sql, conn))
+            using (OleDbDataAdapter da = new OleDbDataAdapter(cmd))
             {
                 if (userName != null)
                 {
-                    da.SelectCommand.Parameters.AddWithValue("@user", userName);
+                    cmd.Parameters.AddWithValue("@user", userName);
                 }
                 da.Fill(table);
             }
