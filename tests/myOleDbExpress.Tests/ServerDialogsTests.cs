@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using System.Data.OleDb;
+using System.Data.Common;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -25,7 +25,7 @@ namespace myOleDbExpress.Tests
 			folder = Path.Combine(Path.GetTempPath(), server + "-out");
 			Directory.CreateDirectory(folder);
 			main = new FormMain();
-			objects = new SqlServerObjects(new OleDbConnection(ConnString("master")));
+			objects = (SqlServerObjects)Activator.CreateInstance(typeof(SqlServerObjects), Conn("master"));
 			objects.MdiParent = main;
 		}
 
@@ -39,18 +39,26 @@ namespace myOleDbExpress.Tests
 			if (Directory.Exists(root)) Directory.Delete(root, true);
 		}
 
-		string ConnString(string db)
+		/// <summary>The program's own OleDbConnection (the stand-in compiled into it, not Mono's).</summary>
+		DbConnection Conn(string db)
 		{
-			return "Provider=SQLOLEDB.1;Data Source=" + server + ";Integrated Security=SSPI;Initial Catalog=" + db + ";";
+			return (DbConnection)Activator.CreateInstance(typeof(FormMain).Assembly.GetType("System.Data.OleDb.OleDbConnection"),
+				"Provider=SQLOLEDB.1;Data Source=" + server + ";Integrated Security=SSPI;Initial Catalog=" + db + ";");
 		}
 
 		/// <summary>Runs a batch on a database and returns the first value it gives.</summary>
 		object Sql(string db, string sql, params object[] values)
 		{
-			using (var conn = new OleDbConnection(ConnString(db)))
-			using (var cmd = new OleDbCommand(sql, conn))
+			using (var conn = Conn(db))
+			using (var cmd = conn.CreateCommand())
 			{
-				foreach (object v in values) cmd.Parameters.AddWithValue("@p", v);
+				cmd.CommandText = sql;
+				foreach (object v in values)
+				{
+					var p = cmd.CreateParameter();
+					p.Value = v;
+					cmd.Parameters.Add(p);
+				}
 				conn.Open();
 				return cmd.ExecuteScalar();
 			}
@@ -215,7 +223,7 @@ namespace myOleDbExpress.Tests
 				}));
 			Assert.IsNotNull(Node("Databases", "Shop", "Users", "seller"));
 
-			DataSetUserMapping loaded = new FormUserMapping(new OleDbConnection(ConnString("master")), "seller").dsUserMapping;
+			DataSetUserMapping loaded = ((FormUserMapping)Activator.CreateInstance(typeof(FormUserMapping), Conn("master"), "seller")).dsUserMapping;
 			Assert.IsTrue(((DataSetUserMapping.DatabaseRow)loaded.Database.Rows.Find("Shop")).access);
 			CollectionAssert.AreEqual(new[] { "db_datareader" }, loaded.Role.Select("dbName = 'Shop' AND assigned = true").Select(r => r["roleName"]).ToArray());
 		}
@@ -269,8 +277,8 @@ namespace myOleDbExpress.Tests
 			Sql("master", "CREATE DATABASE [Copy]");
 			Sql("Copy", table);
 			Sql("Copy", "INSERT INTO Item (id, name, price) VALUES (7, N'Milk', 1.25)");
-			Assert.Throws<OleDbException>(() => Sql("Copy", "INSERT INTO Item (id, name) VALUES (7, N'Again')"), "primary key");
-			Assert.Throws<OleDbException>(() => Sql("Copy", "INSERT INTO Item (id) VALUES (8)"), "NOT NULL");
+			Assert.Catch<DbException>(() => Sql("Copy", "INSERT INTO Item (id, name) VALUES (7, N'Again')"), "primary key");
+			Assert.Catch<DbException>(() => Sql("Copy", "INSERT INTO Item (id) VALUES (8)"), "NOT NULL");
 			Assert.AreEqual(1.25m, Convert.ToDecimal(Sql("Copy", "SELECT price FROM Item")));
 		}
 
