@@ -297,11 +297,12 @@ namespace myOleDbExpress.Tests
 		public void JobsListsTheJobsWithAStepInTheDatabase()
 		{
 			NewDatabase("Night");
-			Sql("msdb", "EXEC msdb.dbo.sp_add_job @job_name = N'Cleanup'");
-			Sql("msdb", "EXEC msdb.dbo.sp_add_jobstep @job_name = N'Cleanup', @step_name = N'purge', @database_name = N'Night', @command = N'DELETE FROM t'");
-			Sql("msdb", "EXEC msdb.dbo.sp_add_job @job_name = N'Other'");
-			Sql("msdb", "EXEC msdb.dbo.sp_add_jobstep @job_name = N'Other', @step_name = N'x', @database_name = N'master', @command = N'SELECT 1'");
-
+			foreach (string[] job in new[] { new[] { "Cleanup", "Night" }, new[] { "Other", "master" } })
+			{
+				string id = Guid.NewGuid().ToString();
+				Sql("msdb", "INSERT INTO sysjobs (job_id, name, enabled) VALUES (?, ?, 1)", id, job[0]);
+				Sql("msdb", "INSERT INTO sysjobsteps (job_id, step_id, step_name, subsystem, command, database_name) VALUES (?, 1, N'purge', N'TSQL', N'DELETE FROM t', ?)", id, job[1]);
+			}
 			Select("Databases", "Night");
 			var menu = TestUtil.Get<ContextMenuStrip>(objects, "contextMenuStrip1");
 			TestUtil.Call(objects, "contextMenuStrip1_Opening", menu, new System.ComponentModel.CancelEventArgs());
