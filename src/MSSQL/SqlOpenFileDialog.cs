@@ -164,8 +164,16 @@ namespace myOleDbExpress.MSSQL
             return item.SubItems.Count > 1 && item.SubItems[1].Text == "Folder";
         }
 
-        private void SqlOpenFileDialog_Load(object sender, EventArgs e)
+        /// <summary>
+        /// Each time the dialog shows, the drives are read once and the kept folder is listed
+        /// again with the current filter.
+        /// </summary>
+        private void SqlOpenFileDialog_VisibleChanged(object sender, EventArgs e)
         {
+            if (!Visible)
+            {
+                return;
+            }
             try
             {
                 if (comboBoxDrives.Items.Count == 0)
@@ -397,7 +405,7 @@ namespace myOleDbExpress.MSSQL
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Open file on the server";
-            this.Load += new System.EventHandler(this.SqlOpenFileDialog_Load);
+            this.VisibleChanged += new System.EventHandler(this.SqlOpenFileDialog_VisibleChanged);
             this.ResumeLayout(false);
             this.PerformLayout();
         }
