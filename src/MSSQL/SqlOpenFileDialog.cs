@@ -88,7 +88,7 @@ namespace myOleDbExpress.MSSQL
                         // A drive letter such as C stands for the root C:\; anything longer is
                         // taken as the root path itself.
                         string drive = rd["drive"].ToString().Trim();
-                        comboBoxDrives.Items.Add(drive.Length == 1 ? drive + ":\\" : drive);
+                        comboBoxDrives.Items.Add(drive.Length == 1 && char.IsLetter(drive[0]) ? drive + ":\\" : drive);
                     }
                 }
             }

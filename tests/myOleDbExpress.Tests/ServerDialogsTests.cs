@@ -14,7 +14,7 @@ namespace myOleDbExpress.Tests
 	/// </summary>
 	public class ServerDialogsTests
 	{
-		string server, folder;
+		string server, serverFolder, folder;
 		FormMain main;
 		SqlServerObjects objects;
 
@@ -22,6 +22,10 @@ namespace myOleDbExpress.Tests
 		public void SetUp()
 		{
 			server = "sd" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			// A stand-in server is a folder under the stand-in's root.
+			serverFolder = Path.Combine((string)typeof(FormMain).Assembly.GetType("System.Data.OleDb.SqlServerStandIn")
+				.GetProperty("Root", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null), server);
+			Directory.CreateDirectory(serverFolder);
 			folder = Path.Combine(Path.GetTempPath(), server + "-out");
 			Directory.CreateDirectory(folder);
 			main = new FormMain();
@@ -32,11 +36,10 @@ namespace myOleDbExpress.Tests
 		[TearDown]
 		public void TearDown()
 		{
-			objects.Dispose();
+			objects?.Dispose();
 			main.Dispose();
 			Directory.Delete(folder, true);
-			string root = Path.GetDirectoryName(Sql("master", "SELECT filename FROM sysfiles").ToString());
-			if (Directory.Exists(root)) Directory.Delete(root, true);
+			Directory.Delete(serverFolder, true);
 		}
 
 		/// <summary>The program's own OleDbConnection (the stand-in compiled into it, not Mono's).</summary>
