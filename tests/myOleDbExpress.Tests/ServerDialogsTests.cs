@@ -85,6 +85,12 @@ namespace myOleDbExpress.Tests
 			TestUtil.Get<TreeView>(objects, "treeViewObjects").SelectedNode = Node(path);
 		}
 
+		/// <summary>Presses a button once the current answer has returned.</summary>
+		static void Later(Form f, string button)
+		{
+			f.BeginInvoke((Action)(() => TestUtil.Press(button)(f)));
+		}
+
 		static T Ctl<T>(Form f, string name) where T : Control
 		{
 			return TestUtil.Get<T>(f, name);
@@ -152,9 +158,11 @@ namespace myOleDbExpress.Tests
 				TestUtil.Fill(f => Ctl<TextBox>(f, "textBoxName").Text = "Fresh", "Create"));
 			Assert.IsNotNull(Node("Databases", "Fresh"));
 
+			// A window that opens another one presses its button after the answer returns, so the
+			// next window is answered in turn.
 			Form add = null;
 			TestUtil.WithDialogs(() => TestUtil.Click(objects, "toolAddNewDatabase_Click"),
-				TestUtil.Fill(f => { add = f; Ctl<TextBox>(f, "textBoxName").Text = "Fresh"; }, "Create"),
+				f => { add = f; Ctl<TextBox>(f, "textBoxName").Text = "Fresh"; Later(f, "Create"); },
 				f => { TestUtil.Press("OK")(f); add.DialogResult = DialogResult.Cancel; });
 			Assert.AreEqual(1, Node("Databases").Nodes.Cast<TreeNode>().Count(n => n.Text == "Fresh"));
 		}
@@ -183,26 +191,27 @@ namespace myOleDbExpress.Tests
 				}));
 			Assert.IsNotNull(Node("Logins", "clerk"));
 
-			string picked = null;
+			string picked = null, afterCancel = null, afterPick = null;
+			FormAddUser login = null;
 			TestUtil.WithDialogs(() => TestUtil.Click(objects, "addLogin_Click"),
-				TestUtil.Fill(f =>
+				f =>
 				{
-					var login = (FormAddUser)f;
+					login = (FormAddUser)f;
 					TestUtil.Controls(f).OfType<RadioButton>().First(r => r != login.rbSQL).Checked = true;
 					login.textBoxUsername.Text = "before";
-					TestUtil.Press("...")(f);
-					Assert.AreEqual("before", login.textBoxUsername.Text, "a cancelled picker keeps the name");
-					TestUtil.Press("...")(f);
-					Assert.AreEqual(picked, login.textBoxUsername.Text);
-				}),
-				TestUtil.Press("Cancel"),
+					Later(f, "...");
+				},
+				f => { TestUtil.Press("Cancel")(f); afterCancel = login.textBoxUsername.Text; Later(login, "..."); },
 				f =>
 				{
 					var list = TestUtil.Controls(f).OfType<ListView>().First();
 					list.Items[0].Selected = true;
 					picked = list.Items[0].Text;
 					TestUtil.Press("OK")(f);
+					login.BeginInvoke((Action)(() => { afterPick = login.textBoxUsername.Text; TestUtil.Press("OK")(login); }));
 				});
+			Assert.AreEqual("before", afterCancel, "a cancelled picker keeps the name");
+			Assert.AreEqual(picked, afterPick);
 			Assert.IsNotNull(Node("Logins", picked));
 			Assert.AreNotEqual(5, Node("Logins", picked).ImageIndex, "shown as a Windows account");
 		}
