@@ -247,7 +247,8 @@ namespace myOleDbExpress.Tests
 			string[] lines = null;
 			TestUtil.WithDialogs(() => TestUtil.Click(objects, "infoToolStripMenuItem1_Click"),
 				f => { lines = Lines(f); TestUtil.Press("Close")(f); });
-			Assert.That(lines, Has.Some.StartsWith("ProductVersion=").And.Some.StartsWith("Version=Microsoft SQL Server"));
+			CollectionAssert.Contains(lines, "Version=" + Sql("master", "SELECT @@VERSION"));
+			CollectionAssert.Contains(lines, "ServerName=" + server);
 
 			Select("Databases", "Facts");
 			int files = 0;
