@@ -191,7 +191,7 @@ namespace myOleDbExpress.Tests
 				}));
 			Assert.IsNotNull(Node("Logins", "clerk"));
 
-			string picked = null, afterCancel = null, afterPick = null;
+			string picked = null, afterCancel = null;
 			FormAddUser login = null;
 			TestUtil.WithDialogs(() => TestUtil.Click(objects, "addLogin_Click"),
 				f =>
@@ -208,10 +208,10 @@ namespace myOleDbExpress.Tests
 					list.Items[0].Selected = true;
 					picked = list.Items[0].Text;
 					TestUtil.Press("OK")(f);
-					login.BeginInvoke((Action)(() => { afterPick = login.textBoxUsername.Text; TestUtil.Press("OK")(login); }));
+					Later(login, "OK");
 				});
 			Assert.AreEqual("before", afterCancel, "a cancelled picker keeps the name");
-			Assert.AreEqual(picked, afterPick);
+			Assert.AreEqual(picked, login.textBoxUsername.Text);
 			Assert.IsNotNull(Node("Logins", picked));
 			Assert.AreNotEqual(5, Node("Logins", picked).ImageIndex, "shown as a Windows account");
 		}
