@@ -5,7 +5,7 @@ namespace myOleDbExpress.MSSQL
 {
     /// <summary>
     /// Typed DataSet of a login's mapping: table Database (dbName, access) and table Role (dbName,
-    /// roleName, assigned), related on dbName so a grid can show the roles of the current database.
+    /// roleName, assigned).
     /// </summary>
     public class DataSetUserMapping : DataSet
     {
@@ -19,7 +19,6 @@ namespace myOleDbExpress.MSSQL
             tableRole = new RoleDataTable();
             Tables.Add(tableDatabase);
             Tables.Add(tableRole);
-            Relations.Add("Database_Role", tableDatabase.dbNameColumn, tableRole.dbNameColumn);
         }
 
         public DatabaseDataTable Database
@@ -34,14 +33,10 @@ namespace myOleDbExpress.MSSQL
 
         public class DatabaseDataTable : DataTable
         {
-            internal DataColumn dbNameColumn;
-            internal DataColumn accessColumn;
-
             public DatabaseDataTable() : base("Database")
             {
-                dbNameColumn = Columns.Add("dbName", typeof(string));
-                accessColumn = Columns.Add("access", typeof(bool));
-                PrimaryKey = new DataColumn[] { dbNameColumn };
+                PrimaryKey = new DataColumn[] { Columns.Add("dbName", typeof(string)) };
+                Columns.Add("access", typeof(bool));
             }
 
             public DatabaseRow AddDatabaseRow(string dbName, bool access)
@@ -84,11 +79,9 @@ namespace myOleDbExpress.MSSQL
 
         public class RoleDataTable : DataTable
         {
-            internal DataColumn dbNameColumn;
-
             public RoleDataTable() : base("Role")
             {
-                dbNameColumn = Columns.Add("dbName", typeof(string));
+                Columns.Add("dbName", typeof(string));
                 Columns.Add("roleName", typeof(string));
                 Columns.Add("assigned", typeof(bool));
             }

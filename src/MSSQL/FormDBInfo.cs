@@ -38,6 +38,7 @@ namespace myOleDbExpress.MSSQL
             if (info.Tables.Count > 1)
             {
                 gridFiles.DataSource = info.Tables[1];
+                gridFiles.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
             }
         }
 
@@ -77,7 +78,6 @@ namespace myOleDbExpress.MSSQL
             this.gridFiles.AllowUserToAddRows = false;
             this.gridFiles.AllowUserToDeleteRows = false;
             this.gridFiles.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right)));
-            this.gridFiles.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.DisplayedCells;
             this.gridFiles.Location = new System.Drawing.Point(12, 190);
             this.gridFiles.ReadOnly = true;
             this.gridFiles.RowHeadersVisible = false;

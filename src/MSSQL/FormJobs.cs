@@ -36,6 +36,7 @@ namespace myOleDbExpress.MSSQL
                 MessageBox.Show(ex.Message, ex.Source, MessageBoxButtons.OK, MessageBoxIcon.Stop);
             }
             gridJobs.DataSource = jobs;
+            gridJobs.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
         }
 
         #region Designer
@@ -54,7 +55,6 @@ namespace myOleDbExpress.MSSQL
             this.gridJobs.AllowUserToAddRows = false;
             this.gridJobs.AllowUserToDeleteRows = false;
             this.gridJobs.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right)));
-            this.gridJobs.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.DisplayedCells;
             this.gridJobs.Location = new System.Drawing.Point(12, 12);
             this.gridJobs.ReadOnly = true;
             this.gridJobs.RowHeadersVisible = false;

@@ -59,6 +59,14 @@ namespace myOleDbExpress.MSSQL
                 conn.Close();
             }
             dsUserMapping.AcceptChanges();
+            bsDatabases_CurrentChanged(null, EventArgs.Empty);
+        }
+
+        /// <summary>The role grid shows the roles of the database row that is current.</summary>
+        private void bsDatabases_CurrentChanged(object sender, EventArgs e)
+        {
+            DataRowView current = bsDatabases.Current as DataRowView;
+            bsRoles.Filter = "dbName = '" + (current == null ? "" : current["dbName"].ToString().Replace("'", "''")) + "'";
         }
 
         /// <summary>Runs a query with the user name as its only parameter, when one is given.</summary>
@@ -150,11 +158,12 @@ namespace myOleDbExpress.MSSQL
             // 
             this.bsDatabases.DataMember = "Database";
             this.bsDatabases.DataSource = this.dsUserMapping;
+            this.bsDatabases.CurrentChanged += new System.EventHandler(this.bsDatabases_CurrentChanged);
             // 
             // bsRoles
             // 
-            this.bsRoles.DataMember = "Database_Role";
-            this.bsRoles.DataSource = this.bsDatabases;
+            this.bsRoles.DataMember = "Role";
+            this.bsRoles.DataSource = this.dsUserMapping;
             // 
             // labelDatabases
             // 
