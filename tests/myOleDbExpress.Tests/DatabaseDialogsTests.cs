@@ -1,0 +1,315 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using Mono.Data.Sqlite;
+using NUnit.Framework;
+using myOleDbExpress.MSSQL;
+
+namespace myOleDbExpress.Tests
+{
+	/// <summary>
+	/// The database window's dialogs on a Jet stand-in database (.mdb, an SQLite file): table and
+	/// view scripts, open definition, selection by mask and from files, INSERT script exports, the
+	/// table window's XML/CSV exports and pasting, and renames.
+	/// </summary>
+	public class DatabaseDialogsTests
+	{
+		string dir, mdb;
+		FormMain main;
+		FormDatabase fdb;
+
+		[SetUp]
+		public void SetUp()
+		{
+			dir = Path.Combine(Path.GetTempPath(), "dlgtest" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			mdb = Path.Combine(dir, "shop.mdb");
+			using (var c = new SqliteConnection("Data Source=" + mdb))
+			{
+				c.Open();
+				using (var cmd = c.CreateCommand())
+				{
+					cmd.CommandText = "CREATE TABLE Customers (Id integer NOT NULL PRIMARY KEY, Name varchar(50) NULL);"
+						+ "INSERT INTO Customers VALUES (1, 'Bob'), (2, 'Ann  '), (3, 'O''Neil');"
+						+ "CREATE TABLE Orders (Id integer NOT NULL PRIMARY KEY, CustomerId integer REFERENCES Customers(Id), Note varchar(20));"
+						+ "INSERT INTO Orders VALUES (10, 1, 'a;b'), (11, 2, NULL);"
+						+ "CREATE TABLE OrderLines (Id integer PRIMARY KEY, OrderId integer);";
+					cmd.ExecuteNonQuery();
+				}
+			}
+			main = new FormMain();
+			main.Show();
+			main.OpenFile(mdb);
+			fdb = main.MdiChildren.OfType<FormDatabase>().Single();
+		}
+
+		[TearDown]
+		public void TearDown()
+		{
+			foreach (Form f in Application.OpenForms.OfType<FormTable>().ToList()) f.Dispose();
+			TestUtil.WithDialogs(() => fdb.Close(), TestUtil.Press("OK"));
+			main.Dispose();
+			SqliteConnection.ClearAllPools();
+			Directory.Delete(dir, true);
+		}
+
+		T Field<T>(string name) { return TestUtil.Get<T>(fdb, name); }
+		ListView Tables { get { return Field<ListView>("listViewTables"); } }
+		string[] Selected(ListView lv) { return lv.SelectedItems.Cast<ListViewItem>().Select(i => i.Text).OrderBy(s => s).ToArray(); }
+
+		void Tab(string page)
+		{
+			Field<TabControl>("tabControlMain").SelectedTab = Field<TabPage>(page);
+		}
+
+		void Select(ListView lv, params string[] names)
+		{
+			foreach (ListViewItem lvi in lv.Items) lvi.Selected = names.Contains(lvi.Text);
+		}
+
+		object Scalar(string sql)
+		{
+			using (var cmd = fdb.Conn.CreateCommand())
+			{
+				cmd.CommandText = sql;
+				return cmd.ExecuteScalar();
+			}
+		}
+
+		/// <summary>A provider type of this data type: the one that takes a size, or the one that does not.</summary>
+		string TypeName(int dataType, bool withSize)
+		{
+			return fdb.DsSchema.Tables["Provider_Types"].Select("DATA_TYPE=" + dataType).First(r => r.IsNull("CREATE_PARAMS") != withSize)["TYPE_NAME"].ToString();
+		}
+
+		[Test]
+		public void CreateTableWizardScriptCreatesTheTable()
+		{
+			Tab("tabPageSQL");
+			TestUtil.WithDialogs(() => TestUtil.Click(fdb, "butCreateTable_Click"), TestUtil.Fill(f =>
+			{
+				var td = (FormTableDef)f;
+				td.tbTableName.Text = "Items";
+				td.DataSetTableDef.ColumnDef.AddColumnDefRow("Code", TypeName(3, false), false, "");
+				td.DataSetTableDef.ColumnDef.AddColumnDefRow("Title", TypeName(130, true), true, "30");
+				td.comboBoxPK.Text = "Code";
+			}));
+			var sql = Field<RichTextBox>("textBoxSQL");
+			StringAssert.StartsWith("CREATE TABLE [Items] (", sql.Text);
+			StringAssert.Contains("(30) NULL", sql.Text);
+			TestUtil.Click(fdb, "tsiExecute_Click");
+			Assert.That(Tables.Items.Cast<ListViewItem>().Select(i => i.Text), Has.Member("Items"));
+			Assert.AreEqual(1L, Scalar("SELECT pk FROM pragma_table_info('Items') WHERE name = 'Code'"));
+			// NOT NULL holds: a row without a code is refused.
+			Assert.Catch(() => Scalar("INSERT INTO Items (Title) VALUES ('x')"));
+		}
+
+		[Test]
+		public void CreateOnViewsTabGivesAViewOfTheChosenColumns()
+		{
+			Tab("tabPageViews");
+			TestUtil.WithDialogs(() => TestUtil.Click(fdb, "createToolStripMenuItem_Click"), TestUtil.Fill(f =>
+			{
+				var td = (FormTableDef)f;
+				td.tbTableName.Text = "CustomerNames";
+				TestUtil.Get<ComboBox>(f, "comboBoxSource").SelectedItem = "Customers";
+				TestUtil.Get<ListBox>(f, "listBoxColumns").SelectedItem = "Name";
+			}));
+			Assert.AreEqual("CREATE VIEW [CustomerNames] AS\r\nSELECT [Name]\r\nFROM [Customers]", Field<RichTextBox>("textBoxSQL").Text.Replace("\r\n", "\n").Replace("\n", "\r\n"));
+			TestUtil.Click(fdb, "tsiExecute_Click");
+			Assert.That(Field<ListView>("listViewViews").Items.Cast<ListViewItem>().Select(i => i.Text), Has.Member("CustomerNames"));
+			Assert.AreEqual("Ann  ", Scalar("SELECT Name FROM CustomerNames WHERE Name LIKE 'A%'"));
+		}
+
+		[Test]
+		public void OpenDefinitionShowsColumnsSizesAndKeyAndItsScriptRuns()
+		{
+			Select(Tables, "Customers");
+			string[] shown = null;
+			string pk = null;
+			TestUtil.WithDialogs(() => TestUtil.Click(fdb, "openDefinitionToolStripMenuItem_Click"), f =>
+			{
+				var td = (FormTableDef)f;
+				shown = td.DataSetTableDef.ColumnDef.Rows.Cast<DataSetStructs.ColumnDefRow>().Select(r => r.ColumnName + " " + r.Nullable + " " + r.Size).ToArray();
+				pk = td.comboBoxPK.Text;
+				TestUtil.Press("OK")(f);
+			});
+			CollectionAssert.AreEqual(new[] { "Id False ", "Name True 50" }, shown);
+			Assert.AreEqual("Id", pk);
+			Assert.AreSame(Field<TabPage>("tabPageSQL"), Field<TabControl>("tabControlMain").SelectedTab);
+			var sql = Field<RichTextBox>("textBoxSQL");
+			StringAssert.Contains("[Name] ", sql.Text);
+			sql.Text = sql.Text.Replace("[Customers]", "[Customers2]");
+			TestUtil.Click(fdb, "tsiExecute_Click");
+			var cols = fdb.DsSchema.Tables["Columns"].Select("TABLE_NAME='Customers2'", "ORDINAL_POSITION");
+			CollectionAssert.AreEqual(new[] { "Id", "Name" }, cols.Select(r => r["COLUMN_NAME"].ToString()).ToArray());
+			Assert.AreEqual(50, Convert.ToInt32(cols[1]["CHARACTER_MAXIMUM_LENGTH"]));
+		}
+
+		[Test]
+		public void SelectAndDeselectByMask()
+		{
+			Select(Tables);
+			TestUtil.WithDialogs(() => TestUtil.Call(fdb, "selectByMaskToolStripMenuItem_Click", Field<ToolStripMenuItem>("selectByMaskToolStripMenuItem"), EventArgs.Empty),
+				TestUtil.Fill(f => ((FormInputText)f).tbInput.Text = "Order*"));
+			CollectionAssert.AreEqual(new[] { "OrderLines", "Orders" }, Selected(Tables));
+			TestUtil.WithDialogs(() => TestUtil.Call(fdb, "selectByMaskToolStripMenuItem_Click", Field<ToolStripMenuItem>("deselectByMaskToolStripMenuItem"), EventArgs.Empty),
+				TestUtil.Fill(f => ((FormInputText)f).tbInput.Text = "*Lines"));
+			CollectionAssert.AreEqual(new[] { "Orders" }, Selected(Tables));
+			// Cancel leaves the selection alone.
+			TestUtil.WithDialogs(() => TestUtil.Call(fdb, "selectByMaskToolStripMenuItem_Click", Field<ToolStripMenuItem>("selectByMaskToolStripMenuItem"), EventArgs.Empty),
+				TestUtil.Fill(f => ((FormInputText)f).tbInput.Text = "*", "Cancel"));
+			CollectionAssert.AreEqual(new[] { "Orders" }, Selected(Tables));
+		}
+
+		[Test]
+		public void SaveAndLoadSelectionAddsAMenuItemThatReselects()
+		{
+			string file = Path.Combine(dir, "mine.txt");
+			Select(Tables, "Customers", "OrderLines");
+			TestUtil.WithDialogs(() => TestUtil.Click(fdb, "saveSelectionToolStripMenuItem_Click"), TestUtil.FileDialog(file));
+			var menu = Field<ToolStripMenuItem>("selectionToolStripMenuItem");
+			int before = menu.DropDownItems.Count;
+			for (int i = 0; i < 2; i++)
+			{
+				Select(Tables, "Orders");
+				TestUtil.WithDialogs(() => TestUtil.Click(fdb, "loadSelectionToolStripMenuItem_Click"), TestUtil.FileDialog(file));
+				CollectionAssert.AreEqual(new[] { "Customers", "OrderLines" }, Selected(Tables));
+			}
+			// One separator and one item, however often the file is loaded.
+			Assert.AreEqual(before + 2, menu.DropDownItems.Count);
+			ToolStripItem item = menu.DropDownItems[before + 1];
+			Assert.AreEqual("mine", item.Text);
+			Select(Tables);
+			item.PerformClick();
+			CollectionAssert.AreEqual(new[] { "Customers", "OrderLines" }, Selected(Tables));
+		}
+
+		static void Options(Form f, int encoding, bool colNames, bool trim, string orderBy, int top, string identity = "rbIdentityAsIs")
+		{
+			TestUtil.Get<ComboBox>(f, "comboBoxEncoding").SelectedIndex = encoding;
+			TestUtil.Get<CheckBox>(f, "chbColDef").Checked = colNames;
+			((FormInsertScriptOptions)f).chbTrim.Checked = trim;
+			TestUtil.Get<ComboBox>(f, "comboBoxSort").SelectedItem = orderBy;
+			TestUtil.Get<CheckBox>(f, "chbTopX").Checked = top > 0;
+			if (top > 0) TestUtil.Get<NumericUpDown>(f, "numericTopX").Value = top;
+			TestUtil.Get<RadioButton>(f, identity).Checked = true;
+		}
+
+		byte[] exported;
+
+		/// <summary>Exports the selected tables to a new file (the save dialog would ask about overwriting).</summary>
+		string[] ExportData(Action<Form> options)
+		{
+			string file = Path.Combine(dir, Guid.NewGuid().ToString("N") + ".sql");
+			TestUtil.WithDialogs(() => TestUtil.Click(fdb, "exportDataToolStripMenuItem_Click"),
+				TestUtil.Fill(options), TestUtil.FileDialog(file), TestUtil.Press("OK"));
+			exported = File.ReadAllBytes(file);
+			return File.ReadAllLines(file);
+		}
+
+		[Test]
+		public void ExportDataOptionsShapeTheScript()
+		{
+			Select(Tables, "Customers");
+			CollectionAssert.AreEqual(new[] {
+				"INSERT INTO [Customers] ([Id],[Name]) VALUES (2,'Ann')",
+				"INSERT INTO [Customers] ([Id],[Name]) VALUES (1,'Bob')" },
+				ExportData(f => Options(f, 1, true, true, "Name", 2)));
+			CollectionAssert.AreEqual(new byte[] { 0xEF, 0xBB, 0xBF }, exported.Take(3).ToArray());
+			Assert.AreEqual(3, Field<ProgressBar>("progressBar1").Maximum);
+			// The shared options dialog keeps the choices; Unicode, no names, no trim, all rows.
+			Assert.AreEqual("Name", FormInsertScriptOptions.PublicInstance.OrderByClausule);
+			string[] lines = ExportData(f => Options(f, 0, false, false, "", 0));
+			CollectionAssert.AreEqual(new byte[] { 0xFF, 0xFE }, exported.Take(2).ToArray());
+			CollectionAssert.AreEquivalent(new[] {
+				"INSERT INTO [Customers] VALUES (1,'Bob')",
+				"INSERT INTO [Customers] VALUES (2,'Ann  ')",
+				"INSERT INTO [Customers] VALUES (3,'O''Neil')" }, lines);
+			// Several tables: no sort column is offered, and a parent table comes before its child.
+			Select(Tables, "Orders", "Customers");
+			bool sortOffered = true;
+			lines = ExportData(f => sortOffered = TestUtil.Get<ComboBox>(f, "comboBoxSort").Enabled);
+			Assert.IsFalse(sortOffered);
+			Assert.That(lines[0], Does.StartWith("INSERT INTO [Customers]"));
+			Assert.That(lines.Last(), Does.StartWith("INSERT INTO [Orders]"));
+		}
+
+		FormTable OpenTable(string name)
+		{
+			Select(Tables, name);
+			TestUtil.Click(fdb, "showDataToolStripMenuItem_Click");
+			return Application.OpenForms.OfType<FormTable>().Last();
+		}
+
+		[Test]
+		public void TableWindowSqlExportFollowsTheOptions()
+		{
+			FormTable ft = OpenTable("Customers");
+			string file = Path.Combine(dir, "t.sql");
+			TestUtil.WithDialogs(() => TestUtil.Click(ft, "exportToolStripMenuItem_Click"),
+				TestUtil.FileDialog(file, 4), TestUtil.Fill(f => Options(f, 2, true, true, "Name", 0)));
+			CollectionAssert.AreEqual(new[] {
+				"INSERT INTO [Customers] ([Id],[Name]) VALUES (2,'Ann')",
+				"INSERT INTO [Customers] ([Id],[Name]) VALUES (1,'Bob')",
+				"INSERT INTO [Customers] ([Id],[Name]) VALUES (3,'O''Neil')" }, File.ReadAllLines(file));
+		}
+
+		[Test]
+		public void TableWindowXmlAndCsvExports()
+		{
+			FormTable ft = OpenTable("Orders");
+			string[] outs = new string[7];
+			for (int i = 1; i <= 6; i++)
+			{
+				if (i == 4) continue;
+				string file = Path.Combine(dir, "o" + i + (i < 4 ? ".xml" : ".csv"));
+				TestUtil.WithDialogs(() => TestUtil.Click(ft, "exportToolStripMenuItem_Click"), TestUtil.FileDialog(file, i));
+				outs[i] = File.ReadAllText(file);
+			}
+			StringAssert.Contains("<Orders>", outs[1]);
+			StringAssert.Contains("<Id>10</Id>", outs[1]);
+			StringAssert.Contains("<Orders Id=\"10\" CustomerId=\"1\" Note=\"a;b\" />", outs[2]);
+			StringAssert.Contains("<Orders Id=\"10\">", outs[3]);
+			StringAssert.Contains("<CustomerId>1</CustomerId>", outs[3]);
+			Assert.AreEqual("10;1;\"a;b\"\r\n11;2;\r\n", outs[5]);
+			Assert.AreEqual("10\t1\ta;b\r\n11\t2\t\r\n", outs[6]);
+		}
+
+		[Test]
+		public void PasteAddsTabOrCsvRowsAndReportsAWrongValue()
+		{
+			FormTable ft = OpenTable("Customers");
+			DataTable dt = TestUtil.Get<DataSet>(ft, "tmpDS").Tables["Customers"];
+			var ctrlV = new KeyEventArgs(Keys.Control | Keys.V);
+			Clipboard.SetText("4\tDan\r\n5\tEve\r\n");
+			TestUtil.Call(ft, "dataGrid_KeyDown", ft, ctrlV);
+			var data = new DataObject();
+			data.SetData("Csv", new MemoryStream(Encoding.Default.GetBytes("6;Fay\r\n")));
+			Clipboard.SetDataObject(data);
+			TestUtil.Call(ft, "dataGrid_KeyDown", ft, ctrlV);
+			CollectionAssert.AreEqual(new[] { "Dan", "Eve", "Fay" }, dt.Select("Id > 3", "Id").Select(r => r["Name"]).ToArray());
+			Clipboard.SetText("7\tGus\r\nseven\tHal\r\n");
+			var msgs = TestUtil.WithDialogs(() => TestUtil.Call(ft, "dataGrid_KeyDown", ft, ctrlV), TestUtil.Press("OK"));
+			StringAssert.StartsWith("Unable to import data [line 2, column 1]", msgs[0]);
+		}
+
+		[Test]
+		public void RenameOnJetShowsTheErrorAndKeepsTheDialog()
+		{
+			Select(Tables, "Orders");
+			Form rename = null;
+			bool stayed = false;
+			// OK is pressed from the message loop, so the error box it opens can be answered.
+			var msgs = TestUtil.WithDialogs(() => TestUtil.Click(fdb, "renameToolStripMenuItem_Click"),
+				f => { rename = f; TestUtil.Get<TextBox>(f, "textBoxNewName").Text = "Orders2"; f.BeginInvoke((Action)(() => TestUtil.Press("OK")(f))); },
+				f => { TestUtil.Press("OK")(f); stayed = rename.Visible; rename.DialogResult = DialogResult.Cancel; });
+			Assert.IsTrue(stayed);
+			Assert.AreEqual("Rename Orders", msgs[0]);
+			Assert.That(Tables.Items.Cast<ListViewItem>().Select(i => i.Text), Has.Member("Orders"));
+		}
+	}
+}
