@@ -1,5 +1,10 @@
-// Compile-only placeholder from the build skeleton: its behaviour is written under its own issue.
+// Stand-ins for the COM interop assemblies: DAO's engine makes and compacts database files (SQLite files, as
+// the Jet stand-in reads them); ADODB's connection holds a string; MSDASC's Data Link is a plain dialog.
 using System;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using Mono.Data.Sqlite;
 
 namespace Interop.DAO
 {
@@ -10,11 +15,46 @@ namespace Interop.DAO
 		IDatabase CreateDatabase(string name, string locale, object option);
 		void CompactDatabase(string srcName, string dstName, object dstLocale, object options, object srcLocale);
 	}
+
 	public class DBEngineClass : IDBEngine
 	{
-		public DBEngineClass() { throw new NotImplementedException(); }
-		public IDatabase CreateDatabase(string name, string locale, object option) { throw new NotImplementedException(); }
-		public void CompactDatabase(string srcName, string dstName, object dstLocale, object options, object srcLocale) { throw new NotImplementedException(); }
+		private class Database : IDatabase
+		{
+			internal SqliteConnection Connection;
+			public void Close() { Connection.Dispose(); }
+		}
+
+		private static SqliteConnection Open(string file)
+		{
+			SqliteConnection c = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = file }.ToString());
+			c.Open();
+			return c;
+		}
+
+		public IDatabase CreateDatabase(string name, string locale, object option)
+		{
+			if (File.Exists(name))
+				throw new IOException("Database '" + name + "' already exists.");
+			Database db = new Database { Connection = Open(name) };
+			// Writes the database header, so the new file is a database and not an empty file.
+			using (SqliteCommand cmd = new SqliteCommand("VACUUM", db.Connection))
+				cmd.ExecuteNonQuery();
+			return db;
+		}
+
+		public void CompactDatabase(string srcName, string dstName, object dstLocale, object options, object srcLocale)
+		{
+			if (!File.Exists(srcName))
+				throw new FileNotFoundException("Could not find file '" + srcName + "'.");
+			if (File.Exists(dstName))
+				throw new IOException("Database '" + dstName + "' already exists.");
+			using (SqliteConnection c = Open(srcName))
+			using (SqliteCommand cmd = new SqliteCommand("VACUUM INTO ?", c))
+			{
+				cmd.Parameters.Add(new SqliteParameter { Value = dstName });
+				cmd.ExecuteNonQuery();
+			}
+		}
 	}
 }
 
@@ -22,7 +62,6 @@ namespace Interop.ADODB
 {
 	public class ConnectionClass
 	{
-		public ConnectionClass() { throw new NotImplementedException(); }
 		public string ConnectionString { get; set; }
 	}
 }
@@ -31,8 +70,30 @@ namespace Interop.MSDASC
 {
 	public class DataLinksClass
 	{
-		public DataLinksClass() { throw new NotImplementedException(); }
 		public int hWnd { get; set; }
-		public bool PromptEdit(ref object connection) { throw new NotImplementedException(); }
+
+		/// <summary>Edits the boxed ADODB connection's string in a dialog owned by hWnd; OK returns true.</summary>
+		public bool PromptEdit(ref object connection)
+		{
+			Interop.ADODB.ConnectionClass conn = (Interop.ADODB.ConnectionClass)connection;
+			using (Form f = new Form())
+			{
+				TextBox text = new TextBox { Multiline = true, Text = conn.ConnectionString, Bounds = new Rectangle(12, 30, 410, 60), Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right };
+				Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(266, 100) };
+				Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(347, 100) };
+				f.Text = "Data Link Properties";
+				f.ClientSize = new Size(434, 135);
+				f.FormBorderStyle = FormBorderStyle.FixedDialog;
+				f.StartPosition = FormStartPosition.CenterParent;
+				f.MinimizeBox = f.MaximizeBox = false;
+				f.Controls.AddRange(new Control[] { new Label { Text = "Connection string:", Location = new Point(12, 10), AutoSize = true }, text, ok, cancel });
+				f.AcceptButton = ok;
+				f.CancelButton = cancel;
+				if (f.ShowDialog(Control.FromHandle(new IntPtr(hWnd))) != DialogResult.OK)
+					return false;
+				conn.ConnectionString = text.Text;
+				return true;
+			}
+		}
 	}
 }
