@@ -754,8 +754,8 @@ namespace myOleDbExpress
                     }
                 }
             }
-            dataGrid.DataSource = tmpDS;
-            dataGrid.DataMember = member;
+            // Both at once, so the grid never binds to the DataSet alone and empties the custom style.
+            dataGrid.SetDataBinding(tmpDS, member);
 
             // Bound again after DataMember is set, because each relation path has its own currency
             // manager.

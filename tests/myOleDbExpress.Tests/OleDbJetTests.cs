@@ -247,6 +247,19 @@ namespace myOleDbExpress.Tests
 		}
 
 		[Test]
+		public void ParentColumnShowsTheLookupComboOfTheParentTable()
+		{
+			FormDatabase fdb = Open(NewDb("shop.mdb"));
+			TestUtil.Get<ToolStripMenuItem>(fdb, "useRelationsToParentTablesToolStripMenuItem").Checked = true;
+			FormTable ft = ShowData(fdb, "Orders");
+			GridColumnStylesCollection cols = TestUtil.Get<DataGrid>(ft, "dataGrid").TableStyles["Orders"].GridColumnStyles;
+			CollectionAssert.AreEqual(new[] { "Id", "CustomerId", "Total" }, cols.Cast<DataGridColumnStyle>().Select(c => c.MappingName).ToArray());
+			var combo = (DataGridBoundCombo.DataGridComboBoxColumn)cols["CustomerId"];
+			Assert.AreEqual("Customers", ((DataTable)combo.ComboBox.DataSource).TableName);
+			Assert.AreEqual("Id", combo.ComboBox.ValueMember);
+		}
+
+		[Test]
 		public void ChildRelationsAndUpThenClosingAsksAndClosesTableWindows()
 		{
 			FormDatabase fdb = Open(NewDb("shop.mdb"));
