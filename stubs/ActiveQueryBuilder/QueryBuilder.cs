@@ -128,6 +128,8 @@ namespace ActiveDatabaseSoftware.ActiveQueryBuilder {
                 }
                 else if(t.Is("FROM") && depth == 0 && from < 0)
                     from = k;
+                else if(t.Is("SELECT") && depth == 0 && k > 0 && !tokens[k - 1].Is("UNION") && !(k > 1 && tokens[k - 1].Is("ALL") && tokens[k - 2].Is("UNION")))
+                    throw GenericSyntaxProvider.Error(text, t.Start, "Only one statement can be built, but another SELECT begins here.");
             }
             if(depth > 0) throw GenericSyntaxProvider.Error(text, text.Length, "')' expected.");
             if(from < 0) throw GenericSyntaxProvider.Error(text, text.Length, "FROM expected: the query names no table or view.");
