@@ -37,6 +37,7 @@ namespace myOleDbExpress.Tests
 			main.Show();
 			main.OpenFile(dbFile);
 			fdb = main.MdiChildren.OfType<FormDatabase>().Single();
+			TestUtil.Get<TabControl>(fdb, "tabControlMain").SelectedTab = TestUtil.Get<TabPage>(fdb, "tabPageSQL");
 			editor = TestUtil.Get<RichTextBox>(fdb, "textBoxSQL");
 		}
 
@@ -49,12 +50,13 @@ namespace myOleDbExpress.Tests
 			Directory.Delete(dir, true);
 		}
 
-		Color ColourAt(string word, int occurrence = 0)
+		/// <summary>The colour of a stretch of the editor, which must be of one colour.</summary>
+		int ColourAt(string word, int occurrence = 0)
 		{
 			int pos = -1;
 			for (int i = 0; i <= occurrence; i++) pos = editor.Text.IndexOf(word, pos + 1, StringComparison.Ordinal);
 			editor.Select(pos, word.Length);
-			return editor.SelectionColor;
+			return editor.SelectionColor.ToArgb();
 		}
 
 		ToolStripButton Button(string name)
@@ -66,29 +68,38 @@ namespace myOleDbExpress.Tests
 		public void TypedSqlIsColoured()
 		{
 			editor.Text = "select COUNT(id), Avg(x) from Orders where item = 'from here' -- from there\nbegin /* select\nselect */ FROM";
-			Assert.AreEqual(Color.Blue, ColourAt("select"));
-			Assert.AreEqual(Color.Blue, ColourAt("begin"), "keywords are found whatever their case");
-			Assert.AreEqual(Color.OrangeRed, ColourAt("COUNT"));
-			Assert.AreEqual(Color.OrangeRed, ColourAt("Avg"));
-			Assert.AreEqual(Color.Blue, ColourAt("from"));
-			Assert.AreEqual(editor.ForeColor, ColourAt("Orders"));
-			Assert.AreEqual(Color.Red, ColourAt("'from here'"));
-			Assert.AreEqual(Color.Green, ColourAt("-- from there"));
-			Assert.AreEqual(Color.Green, ColourAt("/* select\nselect */"));
-			Assert.AreEqual(Color.Blue, ColourAt("FROM"), "colouring goes on after the comment's close");
+			Assert.AreEqual(Color.Blue.ToArgb(), ColourAt("select"));
+			Assert.AreEqual(Color.Blue.ToArgb(), ColourAt("begin"), "keywords are found whatever their case");
+			Assert.AreEqual(Color.OrangeRed.ToArgb(), ColourAt("COUNT"));
+			Assert.AreEqual(Color.OrangeRed.ToArgb(), ColourAt("Avg"));
+			Assert.AreEqual(Color.Blue.ToArgb(), ColourAt("from"));
+			Assert.AreEqual(editor.ForeColor.ToArgb(), ColourAt("Orders"));
+			Assert.AreEqual(Color.Red.ToArgb(), ColourAt("'from here'"));
+			Assert.AreEqual(Color.Green.ToArgb(), ColourAt("-- from there"));
+			Assert.AreEqual(Color.Green.ToArgb(), ColourAt("/* select\nselect */"));
+			Assert.AreEqual(Color.Blue.ToArgb(), ColourAt("FROM"), "colouring goes on after the comment's close");
+
+			editor.Text = "select id from Orders";
+			editor.Select(editor.TextLength, 0);
+			editor.SelectedText = " where item = 'a";
+			editor.Select(6, 0);
+			editor.SelectedText = "x";
+			Assert.AreEqual(editor.ForeColor.ToArgb(), ColourAt("selectx"), "typing recolours the word it changes");
+			Assert.AreEqual(Color.Blue.ToArgb(), ColourAt("where"));
+			Assert.AreEqual(Color.Red.ToArgb(), ColourAt("'a"));
 		}
 
 		[Test]
 		public void ColouringKeepsToWholeWordsAndEnds()
 		{
 			editor.Text = "selection (select)=counts,count(x) 'open\nfrom x -- a\nwhere";
-			Assert.AreEqual(editor.ForeColor, ColourAt("selection"), "a word that only starts with a keyword");
-			Assert.AreEqual(Color.Blue, ColourAt("select", 1), "a keyword between separators");
-			Assert.AreEqual(editor.ForeColor, ColourAt("counts"));
-			Assert.AreEqual(Color.OrangeRed, ColourAt("count", 1));
-			Assert.AreEqual(Color.Red, ColourAt("from x"), "an open string runs to the end");
+			Assert.AreEqual(editor.ForeColor.ToArgb(), ColourAt("selection"), "a word that only starts with a keyword");
+			Assert.AreEqual(Color.Blue.ToArgb(), ColourAt("select", 1), "a keyword between separators");
+			Assert.AreEqual(editor.ForeColor.ToArgb(), ColourAt("counts"));
+			Assert.AreEqual(Color.OrangeRed.ToArgb(), ColourAt("count", 1));
+			Assert.AreEqual(Color.Red.ToArgb(), ColourAt("from x"), "an open string runs to the end");
 			editor.Text = "x -- a\nwhere";
-			Assert.AreEqual(Color.Blue, ColourAt("where"), "a line comment ends with its line");
+			Assert.AreEqual(Color.Blue.ToArgb(), ColourAt("where"), "a line comment ends with its line");
 		}
 
 		[Test]
@@ -97,11 +108,11 @@ namespace myOleDbExpress.Tests
 			fdb.Activate();
 			editor.Text = "select * from Orders";
 			Button("tsiHighlight").PerformClick();
-			Assert.AreEqual(editor.ForeColor, ColourAt("select"));
+			Assert.AreEqual(editor.ForeColor.ToArgb(), ColourAt("select"));
 			editor.Text = "select 1";
-			Assert.AreEqual(editor.ForeColor, ColourAt("select"), "stays off while typing");
+			Assert.AreEqual(editor.ForeColor.ToArgb(), ColourAt("select"), "stays off while typing");
 			Button("tsiHighlight").PerformClick();
-			Assert.AreEqual(Color.Blue, ColourAt("select"));
+			Assert.AreEqual(Color.Blue.ToArgb(), ColourAt("select"));
 
 			Assert.IsFalse(editor.WordWrap);
 			Button("tsiWordWrap").PerformClick();
