@@ -26,7 +26,6 @@ namespace myOleDbExpress.SyntaxHighlightingTextBox {
         // Mono's RichTextBox takes long for each colour change, so only what differs from this is changed.
         private string shownText = "";
         private HighlightDescriptor[] shown = new HighlightDescriptor[0];
-        private static readonly HighlightDescriptor unknown = new HighlightDescriptor("", Color.Empty, null, DescriptorType.Word, DescriptorRecognition.WholeWord, false);
 
         /// <summary> Characters that end a word. </summary>
         public List<char> Seperators { get { return seperators; } }
@@ -91,11 +90,17 @@ namespace myOleDbExpress.SyntaxHighlightingTextBox {
                     while(after > 0 && !seperators.Contains(text[text.Length - after])) after--;
                     Array.Copy(shown, have, before);
                     Array.Copy(shown, shownText.Length - after, have, text.Length - after, after);
-                    for(int k = before; k < text.Length - after; k++) have[k] = unknown;
+                    // The words touched are set plain first: Mono's RichTextBox may not colour a single
+                    // character on its own.
+                    if(text.Length - after > before) {
+                        Select(before, text.Length - after - before);
+                        SelectionColor = ForeColor;
+                        if(fonts) SelectionFont = Font;
+                    }
                     // The stretches (start, end) whose colour must change. The colour of a blank does not show.
                     runs = new List<int>();
                     for(int i = 0; i < text.Length; ) {
-                        if(want[i] == have[i] || !fonts && have[i] != unknown && char.IsWhiteSpace(text[i])) {
+                        if(want[i] == have[i] || !fonts && char.IsWhiteSpace(text[i])) {
                             want[i] = have[i];
                             i++;
                             continue;
