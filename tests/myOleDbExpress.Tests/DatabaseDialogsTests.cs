@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Mono.Data.Sqlite;
@@ -310,6 +311,119 @@ namespace myOleDbExpress.Tests
 			Assert.IsTrue(stayed);
 			Assert.AreEqual("Rename Orders", msgs[0]);
 			Assert.That(Tables.Items.Cast<ListViewItem>().Select(i => i.Text), Has.Member("Orders"));
+		}
+	}
+
+	/// <summary>Renames, identity handling and open definition on a SQL Server stand-in database.</summary>
+	public class DatabaseDialogsSqlServerTests
+	{
+		string serverDir, udl;
+		FormMain main;
+		FormDatabase fdb;
+
+		[SetUp]
+		public void SetUp()
+		{
+			Type standIn = typeof(FormMain).Assembly.GetType("System.Data.OleDb.SqlServerStandIn");
+			string root = (string)standIn.GetProperty("Root", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			string server = "dlgtest-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			serverDir = Path.Combine(root, server);
+			Directory.CreateDirectory(serverDir);
+			main = new FormMain();
+			main.Show();
+			// Data link files name the server and database, as a user would open them.
+			foreach (string db in new[] { "master", "shop" })
+				File.WriteAllText(udl = Path.Combine(serverDir, db + ".udl"), "[oledb]\r\n; test\r\nProvider=SQLOLEDB.1;Data Source=" + server + ";Initial Catalog=" + db + ";\r\n");
+			main.OpenFile(Path.Combine(serverDir, "master.udl"));
+			Run("CREATE DATABASE [shop]");
+			TestUtil.WithDialogs(() => main.MdiChildren.OfType<FormDatabase>().Single().Close(), TestUtil.Press("OK"));
+			main.OpenFile(udl);
+			fdb = main.MdiChildren.OfType<FormDatabase>().Single();
+			Run("CREATE TABLE [Items] ([Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [Name] nvarchar(50))\r\n"
+				+ "INSERT INTO Items (Name) VALUES (N'Pen')\r\nCREATE VIEW [Cheap] AS SELECT Name FROM Items\r\n"
+				+ "CREATE PROCEDURE [CountItems] @n int OUTPUT AS SELECT @n = count(*) FROM Items");
+		}
+
+		[TearDown]
+		public void TearDown()
+		{
+			// Closing a database window closes its table windows.
+			foreach (Form f in main.MdiChildren.OfType<FormDatabase>()) TestUtil.WithDialogs(f.Close, TestUtil.Press("OK"));
+			main.Dispose();
+			SqliteConnection.ClearAllPools();
+			Directory.Delete(serverDir, true);
+		}
+
+		void Run(string sql)
+		{
+			FormDatabase db = main.MdiChildren.OfType<FormDatabase>().Single();
+			TestUtil.Get<RichTextBox>(db, "textBoxSQL").Text = sql;
+			TestUtil.Click(db, "tsiExecute_Click");
+			StringAssert.DoesNotContain("Error", TestUtil.Get<TextBox>(db, "textBoxSQLresult").Text);
+		}
+
+		string[] Items(string list) { return TestUtil.Get<ListView>(fdb, list).Items.Cast<ListViewItem>().Select(i => i.Text).ToArray(); }
+
+		void Rename(string tab, string list, string name, string handler, string newName)
+		{
+			TestUtil.Get<TabControl>(fdb, "tabControlMain").SelectedTab = TestUtil.Get<TabPage>(fdb, tab);
+			TestUtil.Get<ListView>(fdb, list).Items.Cast<ListViewItem>().Single(i => i.Text == name).Selected = true;
+			TestUtil.WithDialogs(() => TestUtil.Click(fdb, handler),
+				TestUtil.Fill(f => TestUtil.Get<TextBox>(f, "textBoxNewName").Text = newName));
+		}
+
+		[Test]
+		public void RenameTableViewAndProcedure()
+		{
+			Rename("tabPageTables", "listViewTables", "Items", "renameToolStripMenuItem_Click", "Goods");
+			CollectionAssert.AreEqual(new[] { "Goods" }, Items("listViewTables"));
+			Rename("tabPageViews", "listViewViews", "Cheap", "renameToolStripMenuItem_Click", "Cheapest");
+			CollectionAssert.AreEqual(new[] { "Cheapest" }, Items("listViewViews"));
+			Rename("tabPageProcedures", "listViewProcedures", "CountItems", "renameToolStripMenuItem1_Click", "Counter");
+			CollectionAssert.AreEqual(new[] { "Counter" }, Items("listViewProcedures"));
+		}
+
+		string Export(string identity)
+		{
+			string file = Path.Combine(serverDir, identity + ".sql");
+			TestUtil.Get<ListView>(fdb, "listViewTables").Items[0].Selected = true;
+			TestUtil.WithDialogs(() => TestUtil.Click(fdb, "exportDataToolStripMenuItem_Click"), TestUtil.Fill(f =>
+			{
+				TestUtil.Get<CheckBox>(f, "chbColDef").Checked = false;
+				TestUtil.Get<RadioButton>(f, identity).Checked = true;
+			}), TestUtil.FileDialog(file), TestUtil.Press("OK"));
+			return File.ReadAllText(file).Trim();
+		}
+
+		[Test]
+		public void ExportKeepsOrSkipsIdentityValues()
+		{
+			Assert.AreEqual("INSERT INTO [Items] VALUES (1,'Pen')", Export("rbIdentityAsIs"));
+			Assert.AreEqual(string.Join(Environment.NewLine, "SET IDENTITY_INSERT [Items] ON", "INSERT INTO [Items] ([Id],[Name]) VALUES (1,'Pen')", "SET IDENTITY_INSERT [Items] OFF"), Export("rbIdentityInsert"));
+			string skip = Export("rbIdentitySkip");
+			Assert.AreEqual("INSERT INTO [Items] ([Name]) VALUES ('Pen')", skip);
+			// The skipping script runs, and the server numbers the new row.
+			Run(skip);
+			Run("SELECT max(Id) AS m FROM Items");
+			FormTable ft = main.MdiChildren.OfType<FormTable>().Single();
+			Assert.AreEqual(2, Convert.ToInt32(TestUtil.Get<DataSet>(ft, "tmpDS").Tables[0].Rows[0][0]));
+		}
+
+		[Test]
+		public void OpenDefinitionScriptRunsOnTheServer()
+		{
+			TestUtil.Get<ListView>(fdb, "listViewTables").Items[0].Selected = true;
+			string shown = null;
+			TestUtil.WithDialogs(() => TestUtil.Click(fdb, "openDefinitionToolStripMenuItem_Click"), TestUtil.Fill(f =>
+			{
+				var td = (FormTableDef)f;
+				shown = td.comboBoxPK.Text + " " + td.textBoxScript.Text;
+				td.tbTableName.Text = "Items2";
+			}));
+			StringAssert.StartsWith("Id CREATE TABLE [Items]", shown);
+			StringAssert.Contains("(50) NULL", shown);
+			Run(TestUtil.Get<RichTextBox>(fdb, "textBoxSQL").Text);
+			CollectionAssert.AreEqual(new[] { "Items", "Items2" }, Items("listViewTables"));
 		}
 	}
 }
