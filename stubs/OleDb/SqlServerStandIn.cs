@@ -2,7 +2,7 @@
 // "SqlServerStandInRoot" in the exe's .config, default <local application data>/myOleDbExpress/SqlServers) named by
 // Data Source; master.mdf, msdb.mdf and each database are SQLite files; Initial Catalog picks one. Sign-in is not checked.
 // A batch is run statement by statement (a new statement starts at ";" or on a line that starts with a statement
-// word; CREATE/ALTER PROCEDURE and VIEW take the rest of the batch). Answered here, from the server's own state:
+// word; CREATE/ALTER PROCEDURE takes the rest of the batch). Answered here, from the server's own state:
 //   USE db; PRINT expr (InfoMessage); KILL spid (ends that connection of this process);
 //   CREATE DATABASE name; DROP DATABASE name; ALTER DATABASE name MODIFY NAME = new;
 //   ALTER DATABASE name SET RECOVERY FULL|SIMPLE|BULK_LOGGED [WITH NO_WAIT];
@@ -328,7 +328,7 @@ namespace System.Data.OleDb
 			"DECLARE", "TRUNCATE", "GRANT", "REVOKE", "SELECT" };
 
 		/// <summary>Splits a batch at ";" and before lines that start a statement, outside strings, names,
-		/// comments and parentheses. CREATE/ALTER PROCEDURE, VIEW, FUNCTION and TRIGGER take the rest of the batch.</summary>
+		/// comments and parentheses. CREATE/ALTER PROCEDURE, FUNCTION and TRIGGER take the rest of the batch.</summary>
 		internal static List<string> SplitBatch(string batch)
 		{
 			List<string> list = new List<string>();
@@ -364,14 +364,14 @@ namespace System.Data.OleDb
 				{
 					string cur = StripComments(batch.Substring(start, i - start)).Trim();
 					string two = FirstWords(cur, 2);
-					if (Regex.IsMatch(two, @"^(CREATE|ALTER) (PROC|PROCEDURE|VIEW|FUNCTION|TRIGGER)$"))
+					if (Regex.IsMatch(two, @"^(CREATE|ALTER) (PROC|PROCEDURE|FUNCTION|TRIGGER)$"))
 						break;
 					bool split = ch == ';';
 					if (!split && cur.Length > 0)
 					{
 						string next = FirstWords(StripComments(batch.Substring(i + 1)).TrimStart(), 1);
 						split = statementWords.Contains(next) || next.StartsWith("SP_") || next.StartsWith("XP_");
-						if (next == "SELECT" && (FirstWords(cur, 1) == "INSERT" || Regex.IsMatch(cur, @"\b(UNION(\s+ALL)?|EXCEPT|INTERSECT)$", RegexOptions.IgnoreCase)))
+						if (next == "SELECT" && (FirstWords(cur, 1) == "INSERT" || two.EndsWith(" VIEW") || Regex.IsMatch(cur, @"\b(UNION(\s+ALL)?|EXCEPT|INTERSECT)$", RegexOptions.IgnoreCase)))
 							split = false;
 					}
 					if (split)
