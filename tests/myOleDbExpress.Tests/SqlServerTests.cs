@@ -47,19 +47,25 @@ namespace myOleDbExpress.Tests
 		[TearDown]
 		public void TearDown()
 		{
-			if (main != null)
+			try
 			{
-				foreach (Form f in main.MdiChildren)
+				if (main != null)
 				{
-					if (f is FormDatabase) TestUtil.WithDialogs(f.Close, TestUtil.Press("OK"));
-					else f.Close();
+					foreach (Form f in main.MdiChildren)
+					{
+						if (f is FormDatabase) TestUtil.WithDialogs(f.Close, TestUtil.Press("OK"));
+						else f.Close();
+					}
+					main.Dispose();
 				}
-				main.Dispose();
+				foreach (IDbConnection c in conns) c.Close();
 			}
-			foreach (IDbConnection c in conns) c.Close();
-			FormSqlConnection.cfgFile = oldCfg;
-			Directory.Delete(serverDir, true);
-			Directory.Delete(dir, true);
+			finally
+			{
+				FormSqlConnection.cfgFile = oldCfg;
+				Directory.Delete(serverDir, true);
+				Directory.Delete(dir, true);
+			}
 		}
 
 		IDbConnection Connect(string db)
