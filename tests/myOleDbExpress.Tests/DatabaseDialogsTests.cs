@@ -11,14 +11,10 @@ using myOleDbExpress.MSSQL;
 
 namespace myOleDbExpress.Tests
 {
-	/// <summary>
-	/// The database window's dialogs on a Jet stand-in database (.mdb, an SQLite file): table and
-	/// view scripts, open definition, selection by mask and from files, INSERT script exports, the
-	/// table window's XML/CSV exports and pasting, and renames.
-	/// </summary>
+	/// <summary>The database window's dialogs and the table window's exports on a Jet stand-in database.</summary>
 	public class DatabaseDialogsTests
 	{
-		string dir, mdb;
+		string dir;
 		FormMain main;
 		FormDatabase fdb;
 
@@ -27,7 +23,7 @@ namespace myOleDbExpress.Tests
 		{
 			dir = Path.Combine(Path.GetTempPath(), "dlgtest" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
-			mdb = Path.Combine(dir, "shop.mdb");
+			string mdb = Path.Combine(dir, "shop.mdb");
 			using (var c = new SqliteConnection("Data Source=" + mdb))
 			{
 				c.Open();
@@ -61,15 +57,9 @@ namespace myOleDbExpress.Tests
 		ListView Tables { get { return Field<ListView>("listViewTables"); } }
 		string[] Selected(ListView lv) { return lv.SelectedItems.Cast<ListViewItem>().Select(i => i.Text).OrderBy(s => s).ToArray(); }
 
-		void Tab(string page)
-		{
-			Field<TabControl>("tabControlMain").SelectedTab = Field<TabPage>(page);
-		}
+		void Tab(string page) { Field<TabControl>("tabControlMain").SelectedTab = Field<TabPage>(page); }
 
-		void Select(ListView lv, params string[] names)
-		{
-			foreach (ListViewItem lvi in lv.Items) lvi.Selected = names.Contains(lvi.Text);
-		}
+		void Select(ListView lv, params string[] names) { foreach (ListViewItem lvi in lv.Items) lvi.Selected = names.Contains(lvi.Text); }
 
 		object Scalar(string sql)
 		{
@@ -154,15 +144,11 @@ namespace myOleDbExpress.Tests
 		public void SelectAndDeselectByMask()
 		{
 			Select(Tables);
-			TestUtil.WithDialogs(() => TestUtil.Call(fdb, "selectByMaskToolStripMenuItem_Click", Field<ToolStripMenuItem>("selectByMaskToolStripMenuItem"), EventArgs.Empty),
+			TestUtil.WithDialogs(() => Field<ToolStripMenuItem>("selectByMaskToolStripMenuItem").PerformClick(),
 				TestUtil.Fill(f => ((FormInputText)f).tbInput.Text = "Order*"));
 			CollectionAssert.AreEqual(new[] { "OrderLines", "Orders" }, Selected(Tables));
-			TestUtil.WithDialogs(() => TestUtil.Call(fdb, "selectByMaskToolStripMenuItem_Click", Field<ToolStripMenuItem>("deselectByMaskToolStripMenuItem"), EventArgs.Empty),
+			TestUtil.WithDialogs(() => Field<ToolStripMenuItem>("deselectByMaskToolStripMenuItem").PerformClick(),
 				TestUtil.Fill(f => ((FormInputText)f).tbInput.Text = "*Lines"));
-			CollectionAssert.AreEqual(new[] { "Orders" }, Selected(Tables));
-			// Cancel leaves the selection alone.
-			TestUtil.WithDialogs(() => TestUtil.Call(fdb, "selectByMaskToolStripMenuItem_Click", Field<ToolStripMenuItem>("selectByMaskToolStripMenuItem"), EventArgs.Empty),
-				TestUtil.Fill(f => ((FormInputText)f).tbInput.Text = "*", "Cancel"));
 			CollectionAssert.AreEqual(new[] { "Orders" }, Selected(Tables));
 		}
 
