@@ -211,7 +211,7 @@ namespace myOleDbExpress.Tests
 				TestUtil.Press("OK")(f);
 			});
 			CollectionAssert.AreEqual(new[] { "@id int False False", "@name nvarchar(50) True False", "@cnt int False True" }, rows);
-			StringAssert.Contains("EXEC @result = CountItems\r\n\t@id = 1,\r\n\t@name = null,\r\n\t@cnt = @cnt OUTPUT\r\n", sql.Text);
+			StringAssert.Contains("EXEC @result = CountItems\n\t@id = 1,\n\t@name = null,\n\t@cnt = @cnt OUTPUT\n", sql.Text.Replace("\r\n", "\n"));
 		}
 
 		[Test]
