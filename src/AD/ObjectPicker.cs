@@ -54,10 +54,10 @@ namespace myOleDbExpress.AD
 			// can read them as an array of cDsScopeInfos entries. Example: a 40-byte struct gives
 			// an 80-byte block with the second struct at offset 40.
 			System.IntPtr pScopes = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(typeof(myOleDbExpress.AD.DSOP_SCOPE_INIT_INFO)) * 2);
-			// The last argument also destroys whatever the block already holds before copying. The
-			// block comes fresh from AllocHGlobal and is not cleared first.
-			System.Runtime.InteropServices.Marshal.StructureToPtr(objScopes[0], pScopes, true);
-			System.Runtime.InteropServices.Marshal.StructureToPtr(objScopes[1], pScopes + System.Runtime.InteropServices.Marshal.SizeOf(typeof(myOleDbExpress.AD.DSOP_SCOPE_INIT_INFO)), true);
+			// The last argument is false: the block comes fresh from AllocHGlobal, not cleared, so
+			// there is nothing in it to destroy before copying.
+			System.Runtime.InteropServices.Marshal.StructureToPtr(objScopes[0], pScopes, false);
+			System.Runtime.InteropServices.Marshal.StructureToPtr(objScopes[1], pScopes + System.Runtime.InteropServices.Marshal.SizeOf(typeof(myOleDbExpress.AD.DSOP_SCOPE_INIT_INFO)), false);
 			DSOP_INIT_INFO iInfo = new DSOP_INIT_INFO();
 			iInfo.cbSize = (uint)System.Runtime.InteropServices.Marshal.SizeOf(iInfo);
 			iInfo.pwzTargetComputer = null;
