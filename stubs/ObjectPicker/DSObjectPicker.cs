@@ -139,7 +139,7 @@ namespace myOleDbExpress.AD
 				FormBorderStyle = FormBorderStyle.SizableToolWindow;
 				MinimizeBox = MaximizeBox = false;
 				ShowInTaskbar = false;
-				StartPosition = FormStartPosition.CenterParent;
+				StartPosition = FormStartPosition.CenterScreen;
 				Text = "Select Users or Groups";
 				ResumeLayout(false);
 			}
