@@ -1,5 +1,5 @@
 using System;
-using System.Data.OleDb;
+using System.Data.Common;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -29,7 +29,6 @@ namespace myOleDbExpress.Tests
 			var s = Settings;
 			for (int i = 0; i < SettingNames.Length; i++) s[SettingNames[i]] = settings[i];
 			s.Save();
-			OleDbConnection.ReleaseObjectPool();
 			string dir = Path.Combine(StandInRoot(), server);
 			if (Directory.Exists(dir)) Directory.Delete(dir, true);
 		}
@@ -46,9 +45,10 @@ namespace myOleDbExpress.Tests
 				?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "myOleDbExpress", "SqlServer");
 		}
 
-		OleDbConnection Connect(string db = null)
+		// The program's own OleDbConnection (the stand-in), not System.Data's.
+		DbConnection Connect(string db = null)
 		{
-			return new OleDbConnection("Provider=SQLOLEDB.1;Data Source=" + server + ";Integrated security=SSPI;" + (db == null ? "" : "Initial Catalog=" + db + ";"));
+			return (DbConnection)Activator.CreateInstance(typeof(FormMain).Assembly.GetType("System.Data.OleDb.OleDbConnection"), "Provider=SQLOLEDB.1;Data Source=" + server + ";Integrated security=SSPI;" + (db == null ? "" : "Initial Catalog=" + db + ";"));
 		}
 
 		void Run(string db, params string[] sql)
@@ -57,7 +57,11 @@ namespace myOleDbExpress.Tests
 			{
 				conn.Open();
 				foreach (string s in sql)
-					using (var cmd = new OleDbCommand(s, conn)) cmd.ExecuteNonQuery();
+					using (var cmd = conn.CreateCommand())
+					{
+						cmd.CommandText = s;
+						cmd.ExecuteNonQuery();
+					}
 			}
 		}
 
@@ -161,7 +165,7 @@ namespace myOleDbExpress.Tests
 			Run(null, "SELECT 1");
 			string before = null;
 			using (var conn = Connect())
-			using (var sso = new SqlServerObjects(conn))
+			using (var sso = (SqlServerObjects)Activator.CreateInstance(typeof(SqlServerObjects), conn))
 			{
 				Form addUser = null;
 				Button pick = null;
@@ -192,8 +196,9 @@ namespace myOleDbExpress.Tests
 				Assert.AreEqual("root", ((FormAddUser)addUser).textBoxUsername.Text);
 			}
 			using (var conn = Connect())
-			using (var cmd = new OleDbCommand("SELECT COUNT(*) FROM master.dbo.syslogins WHERE name = 'root'", conn))
+			using (var cmd = conn.CreateCommand())
 			{
+				cmd.CommandText = "SELECT COUNT(*) FROM master.dbo.syslogins WHERE name = 'root'";
 				conn.Open();
 				Assert.AreEqual(1, Convert.ToInt32(cmd.ExecuteScalar()));
 			}
