@@ -52,6 +52,7 @@ namespace myOleDbExpress.MSSQL
             public DataTable Tables;
             public DataTable Columns;
             public DataTable Procedures;
+            public DataTable Types;
         }
 
         private string ConnectionString(int i)
@@ -77,6 +78,7 @@ namespace myOleDbExpress.MSSQL
                 schema.Tables = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, new object[0]);
                 schema.Columns = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Columns, new object[0]);
                 schema.Procedures = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Procedures, new object[0]);
+                schema.Types = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Provider_Types, new object[0]);
                 conn.Close();
                 return schema;
             }
@@ -124,12 +126,17 @@ namespace myOleDbExpress.MSSQL
         }
 
         /// <summary>
-        /// The column's type as the provider gives it: the type, then the length or the
-        /// precision and scale where the column has them, e.g. VarChar(20) or Numeric(10,2).
+        /// The column's type by the provider's name for it (its DATA_TYPE, fixed length and long
+        /// flags, the best match first), then the length or the precision and scale where the
+        /// column has them, e.g. varchar(20) or decimal(10,2).
         /// </summary>
-        private static string TypeText(DataRow column)
+        private static string TypeText(DbSchema schema, DataRow column)
         {
-            string text = ((OleDbType)Convert.ToInt32(column["DATA_TYPE"])).ToString();
+            int dataType = Convert.ToInt32(column["DATA_TYPE"]);
+            long flags = Convert.ToInt64(column["COLUMN_FLAGS"]);
+            DataRow type = schema.Types.Select("DATA_TYPE = " + dataType, "BEST_MATCH DESC").FirstOrDefault(t =>
+                (t["IS_FIXEDLENGTH"] as bool? ?? false) == ((flags & 0x10) != 0) && (t["IS_LONG"] as bool? ?? false) == ((flags & 0x80) != 0));
+            string text = type != null ? type["TYPE_NAME"].ToString() : ((OleDbType)dataType).ToString();
             if (!(column["CHARACTER_MAXIMUM_LENGTH"] is DBNull))
             {
                 text += "(" + column["CHARACTER_MAXIMUM_LENGTH"] + ")";
@@ -177,9 +184,11 @@ namespace myOleDbExpress.MSSQL
                         AddDifference("Column", name, "exists", "missing");
                         continue;
                     }
-                    if (TypeText(c.Value) != TypeText(c2))
+                    string type1 = TypeText(schemas[0], c.Value);
+                    string type2 = TypeText(schemas[1], c2);
+                    if (type1 != type2)
                     {
-                        AddDifference("Column type", name, TypeText(c.Value), TypeText(c2));
+                        AddDifference("Column type", name, type1, type2);
                     }
                     if (NullText(c.Value) != NullText(c2))
                     {

@@ -2,6 +2,7 @@ using System;
 using System.Data.Common;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using myOleDbExpress.MSSQL;
 using NUnit.Framework;
@@ -19,6 +20,7 @@ namespace myOleDbExpress.Tests
 		public void SetUp()
 		{
 			server = "picker" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			Directory.CreateDirectory(Path.Combine(StandInRoot(), server));
 			var s = Settings;
 			settings = SettingNames.Select(n => s[n]).ToArray();
 		}
@@ -41,8 +43,8 @@ namespace myOleDbExpress.Tests
 
 		static string StandInRoot()
 		{
-			return System.Configuration.ConfigurationManager.AppSettings["SqlServerRoot"]
-				?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "myOleDbExpress", "SqlServer");
+			Type standIn = typeof(FormMain).Assembly.GetType("System.Data.OleDb.SqlServerStandIn");
+			return (string)standIn.GetProperty("Root", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
 		}
 
 		// The program's own OleDbConnection (the stand-in), not System.Data's.
@@ -120,7 +122,7 @@ namespace myOleDbExpress.Tests
 					"Column C.c exists missing",
 					"Column C.e missing exists",
 					"Column nullability C.a NOT NULL NULL",
-					"Column type C.b VarChar(10) VarChar(30)",
+					"Column type C.b varchar(10) varchar(30)",
 				}, Differences(form));
 
 				// The next window shows the last logins.
@@ -162,7 +164,6 @@ namespace myOleDbExpress.Tests
 		[Test]
 		public void PickedWindowsAccountIsGrantedAsLogin()
 		{
-			Run(null, "SELECT 1");
 			string before = null;
 			using (var conn = Connect())
 			using (var sso = (SqlServerObjects)Activator.CreateInstance(typeof(SqlServerObjects), conn))
