@@ -125,8 +125,9 @@ namespace myOleDbExpress.Tests
 					"Column type C.b varchar(10) varchar(30)",
 				}, Differences(form));
 
-				// The next window shows the last logins.
+				// The next window shows the last logins, read again from the saved settings.
 				form.Close();
+				Settings.Reload();
 				form = OpenCompare(main);
 				Assert.AreEqual(new[] { server, server }, TestUtil.Get<TextBox[]>(form, "textBoxServer").Select(t => t.Text).ToArray());
 				Assert.AreEqual(new[] { "db1", "db2" }, TestUtil.Get<TextBox[]>(form, "textBoxDb").Select(t => t.Text).ToArray());
