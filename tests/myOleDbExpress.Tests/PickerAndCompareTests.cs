@@ -155,9 +155,11 @@ namespace myOleDbExpress.Tests
 		}
 
 		// Runs a on the owner's message loop once the window waitFor has closed.
-		static void Later(Form owner, Form waitFor, Action a)
+		static void Later(Form waitFor, Action a)
 		{
-			owner.BeginInvoke((Action)(() => { if (waitFor != null && waitFor.Visible) Later(owner, waitFor, a); else a(); }));
+			var t = new Timer { Interval = 100 };
+			t.Tick += (s, e) => { if (waitFor != null && waitFor.Visible) return; t.Stop(); t.Dispose(); a(); };
+			t.Start();
 		}
 
 		// Logins > Add > Windows login > the picker button: the picked account goes into the name
@@ -178,12 +180,12 @@ namespace myOleDbExpress.Tests
 						((FormAddUser)f).textBoxUsername.Text = "nobody-yet";
 						TestUtil.Controls(f).OfType<RadioButton>().Single(r => r != ((FormAddUser)f).rbSQL).Checked = true;
 						pick = TestUtil.Controls(f).OfType<Button>().Single(b => b.Text == "...");
-						Later(f, null, () => pick.PerformClick());
+						Later(null, () => pick.PerformClick());
 					},
 					f =>
 					{
 						TestUtil.Press("Cancel")(f);
-						Later(addUser, f, () => { before = ((FormAddUser)addUser).textBoxUsername.Text; pick.PerformClick(); });
+						Later(f, () => { before = ((FormAddUser)addUser).textBoxUsername.Text; pick.PerformClick(); });
 					},
 					f =>
 					{
@@ -192,7 +194,7 @@ namespace myOleDbExpress.Tests
 						Assert.IsTrue(list.Items.Cast<ListViewItem>().Any(i => i.SubItems[1].Text == "group"));
 						root.Selected = true;
 						TestUtil.Press("OK")(f);
-						Later(addUser, f, () => TestUtil.Press("OK")(addUser));
+						Later(f, () => TestUtil.Press("OK")(addUser));
 					});
 				Assert.AreEqual("nobody-yet", before);
 				Assert.AreEqual("root", ((FormAddUser)addUser).textBoxUsername.Text);

@@ -12,6 +12,20 @@ using NUnit.Framework;
 namespace myOleDbExpress.Tests
 {
 	/// <summary>
+	/// The main window reads its startup connection from FormSqlConnection.cfgFile; the tests point
+	/// it at a file of their own, so a user's "connect at startup" choice never opens a window here.
+	/// </summary>
+	[SetUpFixture]
+	public class TestRun
+	{
+		[OneTimeSetUp]
+		public void PrivateSqlConnectionFile()
+		{
+			FormSqlConnection.cfgFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "myOleDbExpress-tests-" + Guid.NewGuid().ToString("N") + ".xml");
+		}
+	}
+
+	/// <summary>
 	/// Drives the program's windows from a test: calls private handlers, reads private fields, and
 	/// answers the modal dialogs and message boxes that a handler opens, in order.
 	/// </summary>
