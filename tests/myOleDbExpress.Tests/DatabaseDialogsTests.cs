@@ -310,10 +310,8 @@ namespace myOleDbExpress.Tests
 		[SetUp]
 		public void SetUp()
 		{
-			Type standIn = typeof(FormMain).Assembly.GetType("System.Data.OleDb.SqlServerStandIn");
-			string root = (string)standIn.GetProperty("Root", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
 			string server = "dlgtest-" + Guid.NewGuid().ToString("N").Substring(0, 8);
-			serverDir = Path.Combine(root, server);
+			serverDir = Path.Combine(TestUtil.StandInRoot, server);
 			Directory.CreateDirectory(serverDir);
 			main = new FormMain();
 			main.Show();

@@ -20,7 +20,7 @@ namespace myOleDbExpress.Tests
 		public void SetUp()
 		{
 			server = "picker" + Guid.NewGuid().ToString("N").Substring(0, 8);
-			Directory.CreateDirectory(Path.Combine(StandInRoot(), server));
+			Directory.CreateDirectory(Path.Combine(TestUtil.StandInRoot, server));
 			var s = Settings;
 			settings = SettingNames.Select(n => s[n]).ToArray();
 		}
@@ -31,7 +31,7 @@ namespace myOleDbExpress.Tests
 			var s = Settings;
 			for (int i = 0; i < SettingNames.Length; i++) s[SettingNames[i]] = settings[i];
 			s.Save();
-			string dir = Path.Combine(StandInRoot(), server);
+			string dir = Path.Combine(TestUtil.StandInRoot, server);
 			if (Directory.Exists(dir)) Directory.Delete(dir, true);
 		}
 
@@ -39,12 +39,6 @@ namespace myOleDbExpress.Tests
 		static System.Configuration.ApplicationSettingsBase Settings
 		{
 			get { return (System.Configuration.ApplicationSettingsBase)typeof(FormMain).Assembly.GetType("myOleDbExpress.Properties.Settings").GetProperty("Default").GetValue(null); }
-		}
-
-		static string StandInRoot()
-		{
-			Type standIn = typeof(FormMain).Assembly.GetType("System.Data.OleDb.SqlServerStandIn");
-			return (string)standIn.GetProperty("Root", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
 		}
 
 		// The program's own OleDbConnection (the stand-in), not System.Data's.

@@ -23,8 +23,7 @@ namespace myOleDbExpress.Tests
 		{
 			server = "sd" + Guid.NewGuid().ToString("N").Substring(0, 8);
 			// A stand-in server is a folder under the stand-in's root.
-			serverFolder = Path.Combine((string)typeof(FormMain).Assembly.GetType("System.Data.OleDb.SqlServerStandIn")
-				.GetProperty("Root", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null), server);
+			serverFolder = Path.Combine(TestUtil.StandInRoot, server);
 			Directory.CreateDirectory(serverFolder);
 			folder = Path.Combine(Path.GetTempPath(), server + "-out");
 			Directory.CreateDirectory(folder);

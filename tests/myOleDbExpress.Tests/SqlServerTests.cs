@@ -27,10 +27,8 @@ namespace myOleDbExpress.Tests
 		[SetUp]
 		public void SetUp()
 		{
-			Type standIn = typeof(FormMain).Assembly.GetType("System.Data.OleDb.SqlServerStandIn");
-			string root = (string)standIn.GetProperty("Root", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
 			server = "sqltest-" + Guid.NewGuid().ToString("N").Substring(0, 8);
-			serverDir = Path.Combine(root, server);
+			serverDir = Path.Combine(TestUtil.StandInRoot, server);
 			Directory.CreateDirectory(serverDir);
 			dir = Path.Combine(Path.GetTempPath(), server);
 			Directory.CreateDirectory(dir);

@@ -128,6 +128,12 @@ namespace myOleDbExpress.Tests
 			};
 		}
 
+		/// <summary>The folder that holds the SQL Server stand-in's servers, one folder each.</summary>
+		public static string StandInRoot
+		{
+			get { return (string)typeof(FormMain).Assembly.GetType("System.Data.OleDb.SqlServerStandIn").GetProperty("Root", All).GetValue(null); }
+		}
+
 		public static IEnumerable<Control> Controls(Control parent)
 		{
 			foreach (Control c in parent.Controls)
