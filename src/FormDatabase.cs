@@ -342,11 +342,10 @@ namespace myOleDbExpress {
             // "\r\r\n", and the second folds that back. This makes the batch split below work for
             // text with either kind of line end.
             query = query.Replace("\n", "\r\n").Replace("\r\r\n", "\r\n");
-            // Batches are split on a line that starts with lowercase "go". The match is case
-            // sensitive and needs the preceding line break, so "GO" or "go" on the first line does
-            // not split. Example: "a\r\ngo\r\nb" gives "a" and "\r\nb", and TrimStart removes the
-            // leading break.
-            string[] scripts = query.Split(new string[] { "\r\ngo" }, StringSplitOptions.RemoveEmptyEntries);
+            // Batches are split on a line that starts with "go" in any case. The match needs the
+            // preceding line break, so "GO" or "go" on the first line does not split. Example:
+            // "a\r\ngo\r\nb" gives "a" and "\r\nb", and TrimStart removes the leading break.
+            string[] scripts = query.Split(new string[] { "\r\ngo", "\r\nGO", "\r\nGo", "\r\ngO" }, StringSplitOptions.RemoveEmptyEntries);
             bool schemaRefresh = false;
             for(int i = 0; i < scripts.Length; i++) {
                 string script = scripts[i].TrimStart();

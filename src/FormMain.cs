@@ -284,8 +284,8 @@ namespace myOleDbExpress
 				try
 				{
 					IDBEngine db = new DBEngineClass() ;
-					// Creates a Jet 4.0 format file and then opens it as a child window. On any
-					// failure only the cursor is reset, and no message is shown.
+					// Creates a Jet 4.0 format file and then opens it as a child window. On a failure
+					// the cursor is reset and the error goes on to the caller, which shows it.
 					IDatabase database = db.CreateDatabase(saveFileDialog.FileName, ";LANGID=0x0409;CP=1252;COUNTRY=0", DatabaseTypeEnum.dbVersion40);
 					database.Close();
 					OpenFile(saveFileDialog.FileName);
@@ -294,6 +294,7 @@ namespace myOleDbExpress
 				catch
 				{
 					this.Cursor = Cursors.Default;
+					throw;
 				}
 			}
 		}
@@ -425,6 +426,7 @@ namespace myOleDbExpress
         private void FormMain_Load(object sender, EventArgs e)
         {
             System.AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
+            Application.ThreadException += new ThreadExceptionEventHandler(Application_ThreadException);
         }
 
         static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)

@@ -80,6 +80,9 @@ namespace myOleDbExpress.Tests
 			string f = Path.Combine(dir, "new.mdb");
 			TestUtil.WithDialogs(() => TestUtil.Click(main, "tsCreateAccessDb_Click"), TestUtil.FileDialog(f));
 			Assert.AreEqual("new.mdb", main.MdiChildren.OfType<FormDatabase>().Single().Text);
+			var texts = TestUtil.WithDialogs(() => TestUtil.Click(main, "tsCreateAccessDb_Click"),
+				d => d.BeginInvoke(new Action(() => TestUtil.FileDialog(f)(d))), TestUtil.Press("OK"), TestUtil.Press("OK"));
+			StringAssert.EndsWith("already exists.", texts[2]);
 			Query(f, "CREATE TABLE t (a Memo); WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < 3000) INSERT INTO t SELECT hex(randomblob(50)) FROM n; DELETE FROM t WHERE rowid > 10");
 			long before = new FileInfo(f).Length;
 			TestUtil.WithDialogs(() => TestUtil.Click(main, "tsCompactAccessDb_Click"), TestUtil.FileDialog(f));
@@ -132,7 +135,7 @@ namespace myOleDbExpress.Tests
 		{
 			FormDatabase fdb = Open(NewDb("shop.mdb"));
 			TestUtil.Get<Control>(fdb, "textBoxSQL").Text =
-				"CREATE TABLE Extra (Id Long PRIMARY KEY, Name Text(10))\ngo\nINSERT INTO Extra VALUES (1, 'a')\r\nINSERT INTO Extra VALUES (2, 'b')\r\ngo\r\n" +
+				"CREATE TABLE Extra (Id Long PRIMARY KEY, Name Text(10))\nGO\nINSERT INTO Extra VALUES (1, 'a')\r\nINSERT INTO Extra VALUES (2, 'b')\r\ngo\r\n" +
 				"SELECT TOP 1 * FROM Extra ORDER BY Id DESC\r\ngo\r\nUPDATE Nope SET x = 1\r\ngo\r\nDELETE FROM Extra WHERE Id = 1";
 			TestUtil.Click(fdb, "tsiExecute_Click");
 			string log = TestUtil.Get<TextBox>(fdb, "textBoxSQLresult").Text;

@@ -22,6 +22,9 @@ namespace myOleDbExpress.Tests
 		public void PrivateSqlConnectionFile()
 		{
 			FormSqlConnection.cfgFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "myOleDbExpress-tests-" + Guid.NewGuid().ToString("N") + ".xml");
+			// Mono's file dialog falls back to the desktop when its last folder (a deleted test folder) is
+			// gone, and stops on a message box when that is missing too
+			System.IO.Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
 		}
 	}
 
