@@ -153,6 +153,8 @@ namespace System.Data.OleDb
 			if (!m.Success)
 				throw new OleDbException("The SQL Server stand-in takes CREATE DATABASE with a name only.");
 			string name = Ident(m.Groups[1].Value);
+			if (name.Trim().Length == 0)
+				throw new OleDbException("An object or column name is missing or empty.");
 			if (Scalar(Current, "SELECT count(*) FROM " + M + ".sysdatabases WHERE name = @p0", name).ToString() != "0")
 				throw new OleDbException("Database '" + name + "' already exists. Choose a different database name.");
 			string file = Path.Combine(folder, name + ".mdf");
@@ -554,7 +556,7 @@ namespace System.Data.OleDb
 					bool exact = a[1] == "decimal" || a[1] == "numeric";
 					object length = chars ? (object)(a[2].Equals("max", StringComparison.OrdinalIgnoreCase) ? 2147483647L : a[2].Length > 0 ? long.Parse(a[2]) : 1L) : DBNull.Value;
 					p.Rows.Add(Database, "dbo", name + ";1", a[0], pos++, a[5].Length > 0 ? 2 : 1, a[4] != null, a[4],
-						a[4] != null && a[4].Equals("NULL", StringComparison.OrdinalIgnoreCase), OleDbTypeCode(a[1]),
+						true, OleDbTypeCode(a[1]),
 						length, length is long && a[1].StartsWith("n") ? (object)((long)length * 2) : length,
 						exact ? (object)(a[2].Length > 0 ? int.Parse(a[2]) : 18) : DBNull.Value,
 						exact ? (object)(a[3].Length > 0 ? short.Parse(a[3]) : (short)0) : DBNull.Value, null, a[1], a[1]);

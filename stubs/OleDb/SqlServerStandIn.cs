@@ -8,6 +8,7 @@
 //   ALTER DATABASE name SET RECOVERY FULL|SIMPLE|BULK_LOGGED [WITH NO_WAIT];
 //   DBCC CHECKPRIMARYFILE (file, 0|2|3); DBCC SHRINKFILE (name [, size]); DBCC SHRINKDATABASE (name) (SQLite VACUUM);
 //   CREATE/ALTER/DROP PROCEDURE (text kept in syscomments, parameters parsed for the Procedures schemas as "name;1");
+//   SET IDENTITY_INSERT table ON|OFF (a table of the current database; SQLite takes explicit keys anyway);
 //   ALTER VIEW (the view made again); CREATE TABLE's "int IDENTITY PRIMARY KEY" made an SQLite AUTOINCREMENT key;
 //   EXEC sp_attach_db, sp_detach_db, sp_addlogin, sp_grantlogin, sp_droplogin, sp_revokelogin, sp_grantdbaccess,
 //   sp_revokedbaccess, sp_addrolemember, sp_droprolemember, sp_helptext, sp_rename, sp_helpdb, xp_fixeddrives,
@@ -298,6 +299,13 @@ namespace System.Data.OleDb
 				}
 				return null;
 			}
+			if (two == "SET IDENTITY_INSERT")
+			{
+				string table = Ident(Regex.Replace(code.Substring(two.Length), @"\s+(ON|OFF)$", "", RegexOptions.IgnoreCase));
+				if (Scalar(Current, "SELECT count(*) FROM main.sqlite_master WHERE type = 'table' AND name = @p0 COLLATE NOCASE", table).ToString() == "0")
+					throw new OleDbException("Cannot find the object \"" + table + "\" because it does not exist or you do not have permissions.");
+				return null;
+			}
 			string sql = Translate(stmt.Trim());
 			if (two == "ALTER VIEW")
 			{
@@ -311,6 +319,12 @@ namespace System.Data.OleDb
 			MakeLiveTables(sql);
 			HashSet<int> decimals = DecimalColumns(code);
 			DbDataReader rd = cmd.ExecuteOnSqlite(Current, sql, behavior);
+			if (word == "CREATE" || word == "ALTER" || word == "DROP")
+			{
+				// changes no rows; SQLite's count would still be the statement's before
+				rd.Dispose();
+				return null;
+			}
 			if (decimals.Count == 0) return rd;
 			using (rd)
 				return Results(ToTable(rd, decimals));
@@ -325,7 +339,7 @@ namespace System.Data.OleDb
 
 		private static readonly HashSet<string> statementWords = new HashSet<string>(StringComparer.OrdinalIgnoreCase) {
 			"USE", "EXEC", "EXECUTE", "DBCC", "KILL", "PRINT", "DROP", "ALTER", "CREATE", "INSERT", "UPDATE", "DELETE",
-			"DECLARE", "TRUNCATE", "GRANT", "REVOKE", "SELECT" };
+			"DECLARE", "TRUNCATE", "GRANT", "REVOKE", "SELECT", "SET" };
 
 		/// <summary>Splits a batch at ";" and before lines that start a statement, outside strings, names,
 		/// comments and parentheses. CREATE/ALTER PROCEDURE, FUNCTION and TRIGGER take the rest of the batch.</summary>
@@ -372,6 +386,8 @@ namespace System.Data.OleDb
 						string next = FirstWords(StripComments(batch.Substring(i + 1)).TrimStart(), 1);
 						split = statementWords.Contains(next) || next.StartsWith("SP_") || next.StartsWith("XP_");
 						if (next == "SELECT" && (FirstWords(cur, 1) == "INSERT" || two.EndsWith(" VIEW") || Regex.IsMatch(cur, @"\b(UNION(\s+ALL)?|EXCEPT|INTERSECT)$", RegexOptions.IgnoreCase)))
+							split = false;
+						if (next == "SET" && FirstWords(cur, 1) == "UPDATE")
 							split = false;
 					}
 					if (split)

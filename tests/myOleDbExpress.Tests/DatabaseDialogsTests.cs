@@ -383,7 +383,8 @@ namespace myOleDbExpress.Tests
 		public void ExportKeepsOrSkipsIdentityValues()
 		{
 			Assert.AreEqual("INSERT INTO [Items] VALUES (1,'Pen')", Export("rbIdentityAsIs"));
-			Assert.AreEqual(string.Join(Environment.NewLine, "SET IDENTITY_INSERT [Items] ON", "INSERT INTO [Items] ([Id],[Name]) VALUES (1,'Pen')", "SET IDENTITY_INSERT [Items] OFF"), Export("rbIdentityInsert"));
+			string keep = Export("rbIdentityInsert");
+			Assert.AreEqual(string.Join(Environment.NewLine, "SET IDENTITY_INSERT [Items] ON", "INSERT INTO [Items] ([Id],[Name]) VALUES (1,'Pen')", "SET IDENTITY_INSERT [Items] OFF"), keep);
 			string skip = Export("rbIdentitySkip");
 			Assert.AreEqual("INSERT INTO [Items] ([Name]) VALUES ('Pen')", skip);
 			// The skipping script runs, and the server numbers the new row.
@@ -391,6 +392,13 @@ namespace myOleDbExpress.Tests
 			Run("SELECT max(Id) AS m FROM Items");
 			FormTable ft = main.MdiChildren.OfType<FormTable>().Single();
 			Assert.AreEqual(2, Convert.ToInt32(TestUtil.Get<DataSet>(ft, "tmpDS").Tables[0].Rows[0][0]));
+			// The keeping script runs after the rows are gone and brings the row back with its own value.
+			Run("DELETE FROM Items\r\n" + keep);
+			using (var cmd = fdb.Conn.CreateCommand())
+			{
+				cmd.CommandText = "SELECT count(*) || ' ' || min(Id) || ' ' || min(Name) FROM Items";
+				Assert.AreEqual("1 1 Pen", cmd.ExecuteScalar());
+			}
 		}
 
 		[Test]

@@ -164,6 +164,11 @@ namespace myOleDbExpress.Tests
 				f => { add = f; Ctl<TextBox>(f, "textBoxName").Text = "Fresh"; Later(f, "Create"); },
 				f => { TestUtil.Press("OK")(f); add.DialogResult = DialogResult.Cancel; });
 			Assert.AreEqual(1, Node("Databases").Nodes.Cast<TreeNode>().Count(n => n.Text == "Fresh"));
+			var texts = TestUtil.WithDialogs(() => TestUtil.Click(objects, "toolAddNewDatabase_Click"),
+				f => { add = f; Ctl<TextBox>(f, "textBoxName").Text = " "; Later(f, "Create"); },
+				f => { TestUtil.Press("OK")(f); add.DialogResult = DialogResult.Cancel; });
+			StringAssert.StartsWith("An object or column name is missing or empty", texts[1]);
+			Assert.IsNull(Node("Databases", ""));
 		}
 
 		[Test]

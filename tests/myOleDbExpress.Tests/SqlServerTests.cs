@@ -205,11 +205,10 @@ namespace myOleDbExpress.Tests
 			{
 				foreach (DataRow r in ((FormSPparams)f).Table.Rows)
 					rows.Add(r["ParamName"] + " " + r["DataType"] + " " + r["Nullable"] + " " + r["Output"]);
-				((FormSPparams)f).Table.Rows[0]["Value"] = "1";
 				TestUtil.Press("OK")(f);
 			});
-			CollectionAssert.AreEqual(new[] { "@id int False False", "@name nvarchar(50) True False", "@cnt int False True" }, rows);
-			StringAssert.Contains("EXEC @result = CountItems\n\t@id = 1,\n\t@name = null,\n\t@cnt = @cnt OUTPUT\n", sql.Text.Replace("\r\n", "\n"));
+			CollectionAssert.AreEqual(new[] { "@id int True False", "@name nvarchar(50) True False", "@cnt int True True" }, rows);
+			StringAssert.Contains("EXEC @result = CountItems\n\t@id = null,\n\t@name = null,\n\t@cnt = @cnt OUTPUT\n", sql.Text.Replace("\r\n", "\n"));
 		}
 
 		[Test]
