@@ -74,10 +74,14 @@ namespace myOleDbExpress
         {
             if (cancelDueUnsavedChanges()) 
                 return;
+            // Back to the table first, so the grid's parent rows keep no row that the reload removes.
+            foreach (string relation in dataGrid.DataMember.Split('.').Skip(1))
+                dataGrid.NavigateBack();
             ReloadData();
-            // Clearing then restoring DataMember raises DataSourceChanged, which rebuilds
-            // relations, table styles and the currency manager.
-            dataGrid.DataMember = ""; dataGrid.DataMember = tablename; // refresh table
+            // Clearing DataSource raises DataSourceChanged, which rebuilds relations, table styles
+            // and the currency manager on tablename; the DataSet alone, bound under Mono, would
+            // empty the custom table style.
+            dataGrid.SetDataBinding(null, tablename); // refresh table
         }
 
         private void ReloadData()
@@ -689,7 +693,10 @@ namespace myOleDbExpress
                         if (relParents)
                         { // I'm slave
                             // lookup for TableStyle
-                            if (dataGrid.TableStyles[tablename] == null)
+                            // Only a table shown by itself and with a foreign key gets its own style:
+                            // Mono's grid shows no child relations for a style that brings its columns,
+                            // and fails to go to a child list that has a style of its own.
+                            if (dataGrid.TableStyles[tablename] == null && tablename == member && dsSchema.Tables["Foreign_keys"].Select("FK_TABLE_NAME='" + tablename + "'").Length > 0)
                             {
                                 // find out parent tables
                                 List<string> undefinedFK = new List<string>();
@@ -911,8 +918,8 @@ namespace myOleDbExpress
             int pos = dataGrid.DataMember.LastIndexOf('.');
             if (pos > -1)
             {
-                // Removing the last ".relation" part goes back to the parent list.
-                dataGrid.DataMember = dataGrid.DataMember.Remove(pos);
+                // Going back drops the last ".relation" part and its row from the parent rows.
+                dataGrid.NavigateBack();
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -247,12 +248,15 @@ namespace myOleDbExpress.Tests
 		}
 
 		[Test]
-		public void ParentColumnShowsTheLookupComboOfTheParentTable()
+		public void ParentColumnShowsTheLookupComboOfTheParentTableAlsoAfterRefresh()
 		{
-			FormDatabase fdb = Open(NewDb("shop.mdb"));
-			TestUtil.Get<ToolStripMenuItem>(fdb, "useRelationsToParentTablesToolStripMenuItem").Checked = true;
-			FormTable ft = ShowData(fdb, "Orders");
-			GridColumnStylesCollection cols = TestUtil.Get<DataGrid>(ft, "dataGrid").TableStyles["Orders"].GridColumnStyles;
+			string mdb = NewDb("shop.mdb");
+			FormTable ft = ShowData(Open(mdb), "Orders");
+			Query(mdb, "INSERT INTO Orders VALUES (12, 2, 7)");
+			TestUtil.Click(ft, "refreshToolStripMenuItem_Click");
+			Assert.AreEqual("/ 3", TestUtil.Get<ToolStripLabel>(ft, "bindingNavigatorCountItem").Text);
+			// the columns the grid draws
+			GridColumnStylesCollection cols = TestUtil.Get<DataGridTableStyle>(TestUtil.Get<DataGrid>(ft, "dataGrid"), "CurrentTableStyle").GridColumnStyles;
 			CollectionAssert.AreEqual(new[] { "Id", "CustomerId", "Total" }, cols.Cast<DataGridColumnStyle>().Select(c => c.MappingName).ToArray());
 			var combo = (DataGridBoundCombo.DataGridComboBoxColumn)cols["CustomerId"];
 			Assert.AreEqual("Customers", ((DataTable)combo.ComboBox.DataSource).TableName);
@@ -260,17 +264,46 @@ namespace myOleDbExpress.Tests
 		}
 
 		[Test]
+		public void CustomersRowsExpandToTheirOrders()
+		{
+			FormTable ft = ShowData(Open(NewDb("shop.mdb")), "Customers");
+			DataGrid grid = TestUtil.Get<DataGrid>(ft, "dataGrid");
+			string[] rels = TestUtil.Get<string[]>(TestUtil.Get<DataGridTableStyle>(grid, "CurrentTableStyle"), "Relations");
+			CollectionAssert.AreEqual(new[] { "Customers[Id] = Orders[CustomerId]" }, rels);
+			for (int i = 0; i < 2; i++) // and again after Up
+			{
+				grid.NavigateTo(0, rels[0]);
+				CollectionAssert.AreEqual(new[] { 10 }, ((CurrencyManager)grid.BindingContext[grid.DataSource, grid.DataMember]).List.Cast<DataRowView>().Select(r => r["Id"]));
+				TestUtil.Click(ft, "toolStripButtonUp_Click");
+			}
+		}
+
+		[Test]
 		public void ChildRelationsAndUpThenClosingAsksAndClosesTableWindows()
 		{
-			FormDatabase fdb = Open(NewDb("shop.mdb"));
+			string mdb = NewDb("shop.mdb");
+			FormDatabase fdb = Open(mdb);
 			FormTable ft = ShowData(fdb, "Orders");
 			DataSet ds = TestUtil.Get<DataSet>(ft, "tmpDS");
 			DataRelation rel = ds.Relations.Cast<DataRelation>().Single(r => r.ParentTable.TableName == "Orders");
 			Assert.AreEqual("Lines", rel.ChildTable.TableName);
 			DataGrid grid = TestUtil.Get<DataGrid>(ft, "dataGrid");
-			grid.DataMember = "Orders." + rel.RelationName;
+			// a refresh after Up or from the child list paints the reloaded rows, not a parent row left behind
+			Action refresh = () =>
+			{
+				TestUtil.WithDialogs(() => TestUtil.Click(ft, "refreshToolStripMenuItem_Click"));
+				using (var g = Graphics.FromImage(new Bitmap(grid.Width, grid.Height)))
+					TestUtil.Call(grid, "OnPaint", new PaintEventArgs(g, grid.ClientRectangle));
+			};
+			grid.NavigateTo(0, rel.RelationName);
 			TestUtil.Click(ft, "toolStripButtonUp_Click");
 			Assert.AreEqual("Orders", grid.DataMember);
+			Query(mdb, "INSERT INTO Orders VALUES (12, 2, 7)");
+			refresh();
+			grid.NavigateTo(0, rel.RelationName);
+			refresh();
+			Assert.AreEqual("Orders", grid.DataMember);
+			Assert.AreEqual("/ 3", TestUtil.Get<ToolStripLabel>(ft, "bindingNavigatorCountItem").Text);
 
 			TestUtil.WithDialogs(() => fdb.Close(), TestUtil.Press("Cancel"));
 			Assert.IsFalse(fdb.IsDisposed);
