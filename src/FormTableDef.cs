@@ -192,6 +192,15 @@ namespace myOleDbExpress
             textBoxScript.Text = sb.ToString();
         }
 
+        private void dataGridViewColumns_AddBlankRow(object sender, EventArgs e)
+        {
+            // Columns are typed into a blank last row of the table, not into the grid's own new
+            // row, which Mono's grid adds twice through DataView.AddNew and then loses track of.
+            DataTable dt = DataSetTableDef.ColumnDef;
+            if (dt.Rows.Count == 0 || !dt.Rows[dt.Rows.Count - 1].IsNull("ColumnName"))
+                dt.Rows.Add(dt.NewRow());
+        }
+
         private void dataGridViewColumns_DataError(object sender, DataGridViewDataErrorEventArgs e)
         {
             MessageBox.Show(e.Exception.Message, null, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -288,10 +297,13 @@ namespace myOleDbExpress
             this.dataTypeColumn,
             this.nullableColumn,
             this.sizeColumn});
+            this.dataGridViewColumns.AllowUserToAddRows = false;
             this.dataGridViewColumns.Dock = System.Windows.Forms.DockStyle.Fill;
             this.dataGridViewColumns.Name = "dataGridViewColumns";
             this.dataGridViewColumns.TabIndex = 2;
             this.dataGridViewColumns.DataError += new System.Windows.Forms.DataGridViewDataErrorEventHandler(this.dataGridViewColumns_DataError);
+            this.dataGridViewColumns.Enter += new System.EventHandler(this.dataGridViewColumns_AddBlankRow);
+            this.dataGridViewColumns.CellEndEdit += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridViewColumns_AddBlankRow);
             //
             // columnNameColumn
             //

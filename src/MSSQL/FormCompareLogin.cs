@@ -303,6 +303,7 @@ namespace myOleDbExpress.MSSQL
                 this.rbSql[i].Location = new System.Drawing.Point(100, 68);
                 this.rbSql[i].Size = new System.Drawing.Size(180, 20);
                 this.rbSql[i].Text = "SQL Server authentication";
+                this.rbSql[i].CheckedChanged += new System.EventHandler(this.rbAuthentication_CheckedChanged);
                 this.textBoxUser[i] = new System.Windows.Forms.TextBox();
                 this.textBoxUser[i].Location = new System.Drawing.Point(100, 90);
                 this.textBoxUser[i].Size = new System.Drawing.Size(180, 20);

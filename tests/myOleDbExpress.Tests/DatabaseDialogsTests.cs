@@ -80,19 +80,34 @@ namespace myOleDbExpress.Tests
 		public void CreateTableWizardScriptCreatesTheTable()
 		{
 			Tab("tabPageSQL");
-			TestUtil.WithDialogs(() => TestUtil.Click(fdb, "butCreateTable_Click"), TestUtil.Fill(f =>
+			// The answer types after it has returned, so a grid error's message box is an unexpected dialog.
+			TestUtil.WithDialogs(() => TestUtil.Click(fdb, "butCreateTable_Click"), f => f.BeginInvoke(new Action(() => TestUtil.Fill(_ =>
 			{
 				var td = (FormTableDef)f;
 				td.tbTableName.Text = "Items";
-				td.DataSetTableDef.ColumnDef.AddColumnDefRow("Code", TypeName(3, false), false, "");
-				td.DataSetTableDef.ColumnDef.AddColumnDefRow("Title", TypeName(130, true), true, "30");
+				// Three column names typed row by row into the grid, as a user types them.
+				var grid = TestUtil.Get<DataGridView>(f, "dataGridViewColumns");
+				grid.Focus();
+				foreach (string name in new[] { "Code", "Title", "Price" })
+				{
+					grid.CurrentCell = grid.Rows[grid.Rows.Count - 1].Cells[0];
+					grid.BeginEdit(true);
+					grid.EditingControl.Text = name;
+					grid.EndEdit();
+				}
+				var rows = td.DataSetTableDef.ColumnDef.Rows.Cast<DataSetStructs.ColumnDefRow>().ToArray();
+				rows[0].DataType = TypeName(3, false);
+				rows[0].Nullable = false;
+				rows[1].DataType = TypeName(130, true);
+				rows[1].Size = "30";
 				td.comboBoxPK.Text = "Code";
-			}));
+			})(f))));
 			var sql = Field<RichTextBox>("textBoxSQL");
 			StringAssert.StartsWith("CREATE TABLE [Items] (", sql.Text);
 			StringAssert.Contains("(30) NULL", sql.Text);
 			TestUtil.Click(fdb, "tsiExecute_Click");
 			Assert.That(Tables.Items.Cast<ListViewItem>().Select(i => i.Text), Has.Member("Items"));
+			Assert.AreEqual("Code Title Price", Scalar("SELECT group_concat(name, ' ') FROM pragma_table_info('Items')"));
 			Assert.AreEqual(1L, Scalar("SELECT pk FROM pragma_table_info('Items') WHERE name = 'Code'"));
 			// NOT NULL holds: a row without a code is refused.
 			Assert.Catch(() => Scalar("INSERT INTO Items (Title) VALUES ('x')"));

@@ -75,10 +75,10 @@ namespace myOleDbExpress.Tests
 			return main.MdiChildren.OfType<FormCompareLogin>().Single();
 		}
 
-		static void Login(FormCompareLogin form, int i, string server, string db)
+		static void Login(FormCompareLogin form, int i, string server, string db, bool windows = true)
 		{
 			TestUtil.Get<TextBox[]>(form, "textBoxServer")[i].Text = server;
-			TestUtil.Get<RadioButton[]>(form, "rbWindows")[i].Checked = true;
+			TestUtil.Get<RadioButton[]>(form, windows ? "rbWindows" : "rbSql")[i].Checked = true;
 			TestUtil.Get<TextBox[]>(form, "textBoxDb")[i].Text = db;
 		}
 
@@ -105,7 +105,7 @@ namespace myOleDbExpress.Tests
 			{
 				var form = OpenCompare(main);
 				Login(form, 0, server, "db1");
-				Login(form, 1, server, "db2");
+				Login(form, 1, server, "db2", false);
 				TestUtil.WithDialogs(() => TestUtil.Click(form, "buttonCompare_Click"));
 				CollectionAssert.AreEquivalent(new[] {
 					"Table OnlyIn1 exists missing",
@@ -125,7 +125,11 @@ namespace myOleDbExpress.Tests
 				form = OpenCompare(main);
 				Assert.AreEqual(new[] { server, server }, TestUtil.Get<TextBox[]>(form, "textBoxServer").Select(t => t.Text).ToArray());
 				Assert.AreEqual(new[] { "db1", "db2" }, TestUtil.Get<TextBox[]>(form, "textBoxDb").Select(t => t.Text).ToArray());
-				Assert.IsTrue(TestUtil.Get<RadioButton[]>(form, "rbWindows").All(r => r.Checked));
+				Assert.AreEqual(new[] { true, false }, TestUtil.Get<RadioButton[]>(form, "rbWindows").Select(r => r.Checked).ToArray());
+				Assert.IsTrue(TestUtil.Get<RadioButton[]>(form, "rbSql")[1].Checked);
+				// Each database's user and password boxes follow its own choice.
+				foreach (string box in new[] { "textBoxUser", "textBoxPwd" })
+					Assert.AreEqual(new[] { false, true }, TestUtil.Get<TextBox[]>(form, box).Select(t => t.Enabled).ToArray(), box);
 			}
 		}
 
