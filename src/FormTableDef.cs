@@ -196,8 +196,11 @@ namespace myOleDbExpress
         {
             // Columns are typed into a blank last row of the table, not into the grid's own new
             // row, which Mono's grid adds twice through DataView.AddNew and then loses track of.
+            // An edit begun on the last row adds the next one, so that Enter moves down to it.
             DataTable dt = DataSetTableDef.ColumnDef;
-            if (dt.Rows.Count == 0 || !dt.Rows[dt.Rows.Count - 1].IsNull("ColumnName"))
+            DataGridViewCellCancelEventArgs edit = e as DataGridViewCellCancelEventArgs;
+            if (dt.Rows.Count == 0 || !dt.Rows[dt.Rows.Count - 1].IsNull("ColumnName")
+                || (edit != null && edit.RowIndex == dataGridViewColumns.RowCount - 1))
                 dt.Rows.Add(dt.NewRow());
         }
 
@@ -303,7 +306,7 @@ namespace myOleDbExpress
             this.dataGridViewColumns.TabIndex = 2;
             this.dataGridViewColumns.DataError += new System.Windows.Forms.DataGridViewDataErrorEventHandler(this.dataGridViewColumns_DataError);
             this.dataGridViewColumns.Enter += new System.EventHandler(this.dataGridViewColumns_AddBlankRow);
-            this.dataGridViewColumns.CellEndEdit += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridViewColumns_AddBlankRow);
+            this.dataGridViewColumns.CellBeginEdit += new System.Windows.Forms.DataGridViewCellCancelEventHandler(this.dataGridViewColumns_AddBlankRow);
             //
             // columnNameColumn
             //

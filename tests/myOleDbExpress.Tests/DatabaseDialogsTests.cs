@@ -88,12 +88,13 @@ namespace myOleDbExpress.Tests
 				// Three column names typed row by row into the grid, as a user types them.
 				var grid = TestUtil.Get<DataGridView>(f, "dataGridViewColumns");
 				grid.Focus();
+				grid.CurrentCell = grid.Rows[0].Cells[0];
 				foreach (string name in new[] { "Code", "Title", "Price" })
 				{
-					grid.CurrentCell = grid.Rows[grid.Rows.Count - 1].Cells[0];
 					grid.BeginEdit(true);
 					grid.EditingControl.Text = name;
-					grid.EndEdit();
+					// Enter ends the edit and moves down to the next row.
+					TestUtil.Call(grid, "ProcessDialogKey", Keys.Enter);
 				}
 				var rows = td.DataSetTableDef.ColumnDef.Rows.Cast<DataSetStructs.ColumnDefRow>().ToArray();
 				rows[0].DataType = TypeName(3, false);
