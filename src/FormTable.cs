@@ -904,7 +904,15 @@ namespace myOleDbExpress
 
         private void bindingNavigatorAddNewItem_Click(object sender, EventArgs e)
         {
-            actualCm.AddNew();
+            // Through the grid's new row, so the grid ends the edit in progress before the list grows.
+            dataGrid.CurrentRowIndex = actualCm.Count;
+        }
+
+        protected override bool ProcessKeyPreview(ref Message m)
+        {
+            // Mono hands the Tab that moved the grid on to the edit box it left, as a typed character;
+            // that box would write its text into the next row it is shown in. WM_CHAR is 0x102.
+            return (m.Msg == 0x102 && m.WParam.ToInt32() == (int)Keys.Tab) || base.ProcessKeyPreview(ref m);
         }
 
         private void bindingNavigatorDeleteItem_Click(object sender, EventArgs e)

@@ -27,6 +27,8 @@ namespace myOleDbExpress.DataGridBoundCombo
 			comboBox.ContextMenu = comboCmenu;
 			comboBox.Leave += new System.EventHandler(comboBox_Leave);
 			comboBox.SelectionChangeCommitted += new System.EventHandler(comboBox_SelectionChangeCommitted);
+			// A key typed into the list picks an item too; Mono raises SelectionChangeCommitted only for the mouse.
+			comboBox.KeyPress += new KeyPressEventHandler(comboBox_SelectionChangeCommitted);
 		}
 		private void cmenu_Popup(object sender, System.EventArgs e)
 		{

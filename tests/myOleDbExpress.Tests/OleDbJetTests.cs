@@ -236,6 +236,53 @@ namespace myOleDbExpress.Tests
 			Assert.AreEqual("Rob", t.Select("Id=2").Single()["Name"]);
 		}
 
+		static GridColumnStylesCollection Columns(DataGrid grid)
+		{
+			return TestUtil.Get<DataGridTableStyle>(grid, "CurrentTableStyle").GridColumnStyles;
+		}
+
+		[Test]
+		public void KeyTypedInTheNewRowThenTabStaysInTheNewRow()
+		{
+			string mdb = NewDb("shop.mdb");
+			DataGrid grid = TestUtil.Get<DataGrid>(ShowData(Open(mdb), "Orders"), "dataGrid");
+			TextBox id = ((DataGridTextBoxColumn)Columns(grid)["Id"]).TextBox;
+			grid.CurrentCell = new DataGridCell(2, 0);
+			id.Text = "21";
+			// Tab as X11 brings it: the key, then its character to the edit box the key left
+			foreach (int msg in new[] { 0x100, 0x102 })
+				TestUtil.Call(id, "ProcessKeyMessage", Message.Create(id.Handle, msg, (IntPtr)Keys.Tab, IntPtr.Zero));
+			grid.CurrentCell = new DataGridCell(0, 0);
+			grid.CurrentCell = new DataGridCell(0, 2);
+			Assert.AreEqual("10,11,21", string.Join(",", Enumerable.Range(0, 3).Select(r => grid[r, 0])));
+		}
+
+		[Test]
+		public void KeyTypedIntoTheLookupComboIsSaved()
+		{
+			string mdb = NewDb("shop.mdb");
+			FormTable ft = ShowData(Open(mdb), "Orders");
+			DataGrid grid = TestUtil.Get<DataGrid>(ft, "dataGrid");
+			grid.CurrentCell = new DataGridCell(0, 1);
+			TestUtil.Call(((DataGridBoundCombo.DataGridComboBoxColumn)Columns(grid)["CustomerId"]).ComboBox, "OnKeyPress", new KeyPressEventArgs('2'));
+			grid.CurrentCell = new DataGridCell(1, 1);
+			TestUtil.Click(ft, "saveChangesToolStripMenuItem_Click");
+			Assert.AreEqual(2L, Query(mdb, "SELECT CustomerId FROM Orders WHERE Id=10"));
+		}
+
+		[Test]
+		public void ValueBeingTypedIsKeptWhenAddNewIsClicked()
+		{
+			string mdb = NewDb("shop.mdb");
+			FormTable ft = ShowData(Open(mdb), "Customers");
+			DataGrid grid = TestUtil.Get<DataGrid>(ft, "dataGrid");
+			grid.CurrentCell = new DataGridCell(1, 1);
+			((DataGridTextBoxColumn)Columns(grid)["Name"]).TextBox.Text = "Rob";
+			TestUtil.Click(ft, "bindingNavigatorAddNewItem_Click");
+			TestUtil.Click(ft, "saveChangesToolStripMenuItem_Click");
+			Assert.AreEqual("Ann,Rob", Query(mdb, "SELECT group_concat(Name) FROM Customers"));
+		}
+
 		[Test]
 		public void TableWithoutPrimaryKeySavesThroughTheFallbackCommands()
 		{
