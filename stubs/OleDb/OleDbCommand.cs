@@ -11,6 +11,8 @@ namespace System.Data.OleDb
 	{
 		private static readonly Regex selectTop = new Regex(@"^(\s*SELECT\s+(?:DISTINCT\s+)?)TOP\s+(\d+)\s+", RegexOptions.IgnoreCase);
 		private static readonly Regex statementStart = new Regex(@"\G(DELETE|DROP|INSERT|UPDATE|CREATE|ALTER)\b", RegexOptions.IgnoreCase);
+		private static readonly Regex blankName = new Regex(@"\G\[\s*\](?!\])");
+		private static readonly Regex counted = new Regex(@"^(\s|--[^\n]*|/\*.*?\*/)*(INSERT|UPDATE|DELETE)\b", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 		private readonly OleDbParameterCollection parameters = new OleDbParameterCollection();
 
 		public OleDbCommand() : this("", null) { }
@@ -76,6 +78,7 @@ namespace System.Data.OleDb
 		/// <summary>
 		/// Runs plain SQL on SQLite, binding this command's ? parameters by position. SELECT TOP n becomes LIMIT n,
 		/// and statements that start a new line without a ";" between them (DELETE ... / DROP ...) are separated.
+		/// A blank [] name is refused; only INSERT, UPDATE and DELETE report rows affected.
 		/// </summary>
 		internal DbDataReader ExecuteOnSqlite(SqliteConnection c, string sql, CommandBehavior behavior)
 		{
@@ -86,7 +89,7 @@ namespace System.Data.OleDb
 			cmd.CommandTimeout = CommandTimeout;
 			foreach (OleDbParameter p in parameters)
 				cmd.Parameters.Add(new SqliteParameter { Value = p.Value ?? DBNull.Value });
-			return new OleDbDataReader(cmd.ExecuteReader(behavior));
+			return new OleDbDataReader(cmd.ExecuteReader(behavior)) { NoCount = !counted.IsMatch(sql) };
 		}
 
 		private static string SeparateStatements(string sql)
@@ -107,6 +110,8 @@ namespace System.Data.OleDb
 					lineStart = false;
 					pending = ch != ';';
 					if (ch == '\'' || ch == '"') quote = ch;
+					else if (ch == '[' && blankName.IsMatch(sql, i))
+						throw new OleDbException("An object or column name is missing or empty.");
 					else if (ch == '[') quote = ']';
 					else if (ch == '(') depth++;
 					else if (ch == ')') depth--;

@@ -12,6 +12,8 @@ namespace System.Data.OleDb
 	{
 		private readonly DbDataReader inner;
 		private Type[] types;
+		/// <summary>Set when the SQL is not an INSERT, UPDATE or DELETE: SQLite's count would be an earlier statement's.</summary>
+		internal bool NoCount;
 
 		internal OleDbDataReader(DbDataReader inner)
 		{
@@ -87,7 +89,7 @@ namespace System.Data.OleDb
 		public override int FieldCount { get { return inner.FieldCount; } }
 		public override bool HasRows { get { return inner.HasRows; } }
 		public override bool IsClosed { get { return inner.IsClosed; } }
-		public override int RecordsAffected { get { return inner.RecordsAffected; } }
+		public override int RecordsAffected { get { return NoCount ? -1 : inner.RecordsAffected; } }
 		public override object this[int i] { get { return GetValue(i); } }
 		public override object this[string name] { get { return GetValue(GetOrdinal(name)); } }
 		public override string GetName(int i) { return inner.GetName(i); }

@@ -86,8 +86,10 @@ namespace System.Data.OleDb
 
 		private static string Str(object[] a, int i, string proc)
 		{
-			if (a[i] == null || a[i].ToString().Length == 0)
+			if (a[i] == null)
 				throw new OleDbException("Procedure '" + proc + "' expects parameter number " + (i + 1) + ", which was not supplied.");
+			if (a[i].ToString().Trim().Length == 0)
+				throw new OleDbException("An object or column name is missing or empty.");
 			return a[i].ToString();
 		}
 
@@ -153,8 +155,6 @@ namespace System.Data.OleDb
 			if (!m.Success)
 				throw new OleDbException("The SQL Server stand-in takes CREATE DATABASE with a name only.");
 			string name = Ident(m.Groups[1].Value);
-			if (name.Trim().Length == 0)
-				throw new OleDbException("An object or column name is missing or empty.");
 			if (Scalar(Current, "SELECT count(*) FROM " + M + ".sysdatabases WHERE name = @p0", name).ToString() != "0")
 				throw new OleDbException("Database '" + name + "' already exists. Choose a different database name.");
 			string file = Path.Combine(folder, name + ".mdf");

@@ -414,7 +414,7 @@ namespace System.Data.OleDb
 			return string.Join(" ", mc.Cast<Match>().Take(n).Select(x => x.Value.ToUpperInvariant()).ToArray());
 		}
 
-		/// <summary>A name as written ([a]]b], "a", dbo.a, a;1), without brackets, schema and ";1".</summary>
+		/// <summary>A name as written ([a]]b], "a", dbo.a, a;1), without brackets, schema and ";1"; a blank one is refused.</summary>
 		private static string Ident(string s)
 		{
 			s = s.Trim().TrimEnd(';').Trim();
@@ -422,6 +422,8 @@ namespace System.Data.OleDb
 			if (parts.Count == 0) return s;
 			Match last = parts[parts.Count - 1];
 			string name = last.Groups[1].Success ? last.Groups[1].Value.Replace("]]", "]") : last.Groups[2].Success ? last.Groups[2].Value : last.Groups[3].Value;
+			if (name.Trim().Length == 0)
+				throw new OleDbException("An object or column name is missing or empty.");
 			return Regex.Replace(name, @";\d+$", "");
 		}
 

@@ -112,6 +112,10 @@ namespace myOleDbExpress.Tests
 			Assert.AreEqual(1L, Scalar("SELECT pk FROM pragma_table_info('Items') WHERE name = 'Code'"));
 			// NOT NULL holds: a row without a code is refused.
 			Assert.Catch(() => Scalar("INSERT INTO Items (Title) VALUES ('x')"));
+			// With the Name left empty the script says [], which is refused.
+			sql.Text = sql.Text.Replace("[Items]", "[]");
+			TestUtil.Click(fdb, "tsiExecute_Click");
+			StringAssert.Contains("Error: An object or column name is missing or empty.", Field<TextBox>("textBoxSQLresult").Text);
 		}
 
 		[Test]
@@ -381,6 +385,13 @@ namespace myOleDbExpress.Tests
 			CollectionAssert.AreEqual(new[] { "Cheapest" }, Items("listViewViews"));
 			Rename("tabPageProcedures", "listViewProcedures", "CountItems", "renameToolStripMenuItem1_Click", "Counter");
 			CollectionAssert.AreEqual(new[] { "Counter" }, Items("listViewProcedures"));
+			// A blank name is refused and the dialog stays.
+			Form ren = null;
+			TestUtil.Get<ListView>(fdb, "listViewProcedures").Items[0].Selected = true;
+			var msgs = TestUtil.WithDialogs(() => TestUtil.Click(fdb, "renameToolStripMenuItem1_Click"),
+				f => { ren = f; TestUtil.Get<TextBox>(f, "textBoxNewName").Text = "   "; f.BeginInvoke((Action)(() => TestUtil.Press("OK")(f))); },
+				f => { TestUtil.Press("OK")(f); ren.DialogResult = DialogResult.Cancel; });
+			Assert.AreEqual("An object or column name is missing or empty.", msgs[1]);
 		}
 
 		string Export(string identity)

@@ -137,13 +137,13 @@ namespace myOleDbExpress.Tests
 			FormDatabase fdb = Open(NewDb("shop.mdb"));
 			TestUtil.Get<Control>(fdb, "textBoxSQL").Text =
 				"CREATE TABLE Extra (Id Long PRIMARY KEY, Name Text(10))\nGO\nINSERT INTO Extra VALUES (1, 'a')\r\nINSERT INTO Extra VALUES (2, 'b')\r\ngo\r\n" +
-				"SELECT TOP 1 * FROM Extra ORDER BY Id DESC\r\ngo\r\nUPDATE Nope SET x = 1\r\ngo\r\nDELETE FROM Extra WHERE Id = 1";
+				"SELECT TOP 1 * FROM Extra ORDER BY Id DESC\r\ngo\r\nUPDATE Nope SET x = 1\r\ngo\r\nDELETE FROM Extra WHERE Id = 1\r\ngo\r\nCREATE TABLE Other (Id Long)";
 			TestUtil.Click(fdb, "tsiExecute_Click");
 			string log = TestUtil.Get<TextBox>(fdb, "textBoxSQLresult").Text;
 			StringAssert.Contains("Done, 2 rows affected.", log);
 			StringAssert.Contains("Error: ", log);
 			StringAssert.Contains("no such table: Nope", log);
-			StringAssert.Contains("Done, 1 rows affected.", log);
+			StringAssert.Contains("Done, 1 rows affected.\r\nExecuting: CREATE TABLE Other (Id Long)\r\nDone.\r\n", log);
 			StringAssert.EndsWith("Database schema refreshed.\r\n", log);
 			CollectionAssert.Contains(Items(fdb, "listViewTables"), "Extra");
 			FormTable result = main.MdiChildren.OfType<FormTable>().Single();

@@ -148,6 +148,11 @@ namespace myOleDbExpress.Tests
 			CollectionAssert.DoesNotContain(listed, "notes.txt");
 			Assert.IsNotNull(Node("Databases", "Sales2"));
 			Assert.AreEqual(0, Convert.ToInt32(Sql("Sales2", "SELECT COUNT(*) FROM t")));
+			// Attaching under a blank name is refused; the file dialog opens in the file's folder again.
+			var texts = TestUtil.WithDialogs(() => TestUtil.Click(objects, "attachDb_Click"),
+				f => { Ctl<ListView>(f, "listViewFiles").Items.Cast<ListViewItem>().First(i => i.Text == Path.GetFileName(mdf)).Selected = true; TestUtil.Press("Open")(f); },
+				TestUtil.Fill(f => ((FormSqlAttachDb)f).textBoxDbName.Text = "   "), TestUtil.Press("OK"));
+			Assert.AreEqual("An object or column name is missing or empty.", texts[2]);
 		}
 
 		[Test]
@@ -176,6 +181,12 @@ namespace myOleDbExpress.Tests
 		{
 			NewDatabase("OldName");
 			Select("Databases", "OldName");
+			// An empty name is refused and the dialog stays.
+			Form ren = null;
+			var texts = TestUtil.WithDialogs(() => TestUtil.Click(objects, "renameToolStripMenuItem_Click"),
+				f => { ren = f; TestUtil.Controls(f).OfType<TextBox>().First().Text = ""; Later(f, "OK"); },
+				f => { TestUtil.Press("OK")(f); ren.DialogResult = DialogResult.Cancel; });
+			Assert.AreEqual("An object or column name is missing or empty.", texts[1]);
 			TestUtil.WithDialogs(() => TestUtil.Click(objects, "renameToolStripMenuItem_Click"),
 				TestUtil.Fill(f => TestUtil.Controls(f).OfType<TextBox>().First().Text = "NewName"));
 			Assert.IsNull(Node("Databases", "OldName"));

@@ -174,11 +174,13 @@ namespace myOleDbExpress.Tests
 			CollectionAssert.AreEqual(new[] { "CountItems", "Second" }, Items(TestUtil.Get<ListView>(db, "listViewProcedures")));
 			DataTable identity = TestUtil.Get<DataSet>(db, "dsSchema").Tables["Identity_Columns"];
 			Assert.AreEqual("Items.Id", identity.Rows.Cast<DataRow>().Select(r => r["TABLE_NAME"] + "." + r["COLUMN_NAME"]).Single());
-			TestUtil.Get<Control>(db, "textBoxSQL").Text = "PRINT N'hello from the server'\r\nINSERT INTO Items (Name) VALUES ('Ink')";
+			TestUtil.Get<Control>(db, "textBoxSQL").Text = "BEGIN TRANSACTION\r\ngo\r\nPRINT N'hello from the server'\r\nINSERT INTO Items (Name) VALUES ('Ink')\r\ngo\r\nCOMMIT";
 			TestUtil.Click(db, "tsiExecute_Click");
 			string log = TestUtil.Get<TextBox>(db, "textBoxSQLresult").Text;
 			StringAssert.Contains("hello from the server\r\n", log);
 			StringAssert.Contains("Done, 1 rows affected.", log);
+			StringAssert.StartsWith("Executing: BEGIN TRANSACTION\r\nDone.\r\n", log);
+			StringAssert.EndsWith("Executing: COMMIT\r\nDone.\r\n", log);
 			Assert.AreEqual("2", Run("shop", "SELECT max(Id) FROM Items").Single());
 		}
 
