@@ -306,7 +306,7 @@ namespace myOleDbExpress.Tests
 			TestUtil.Click(ft, "refreshToolStripMenuItem_Click");
 			Assert.AreEqual("/ 3", TestUtil.Get<ToolStripLabel>(ft, "bindingNavigatorCountItem").Text);
 			// the columns the grid draws
-			GridColumnStylesCollection cols = TestUtil.Get<DataGridTableStyle>(TestUtil.Get<DataGrid>(ft, "dataGrid"), "CurrentTableStyle").GridColumnStyles;
+			GridColumnStylesCollection cols = Columns(TestUtil.Get<DataGrid>(ft, "dataGrid"));
 			CollectionAssert.AreEqual(new[] { "Id", "CustomerId", "Total" }, cols.Cast<DataGridColumnStyle>().Select(c => c.MappingName).ToArray());
 			var combo = (DataGridBoundCombo.DataGridComboBoxColumn)cols["CustomerId"];
 			Assert.AreEqual("Customers", ((DataTable)combo.ComboBox.DataSource).TableName);
