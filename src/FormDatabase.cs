@@ -349,6 +349,9 @@ namespace myOleDbExpress {
             bool schemaRefresh = false;
             for(int i = 0; i < scripts.Length; i++) {
                 string script = scripts[i].TrimStart();
+                // A go on the last line leaves only its line break behind, and that is no batch.
+                if(script.Length == 0)
+                    continue;
                 string firstWord;
                 // The first word decides whether the batch opens a table window (SELECT) or runs
                 // through a reader. Only space, tab, CR and LF end the word, so "SELECT*" counts
@@ -635,7 +638,7 @@ namespace myOleDbExpress {
                 saveFileDialog.FileName = tableNames[0] + ".sql";
                 // The column list is filtered by name so the options dialog can offer sort columns
                 // for a single table. With several tables no sort column is offered.
-                frm.SetupSortForTable(dsSchema.Tables["Columns"].Select("TABLE_NAME='" + tableNames[0] + "'"));
+                frm.SetupSortForTable(dsSchema.Tables["Columns"].Select("TABLE_NAME='" + tableNames[0].Replace("'", "''") + "'"));
             }
             else {
                 saveFileDialog.FileName = conn.Database + ".sql";
@@ -728,7 +731,7 @@ namespace myOleDbExpress {
                     for (int j = i + 1; j < tableNames.Count; j++) {
                         string tablePair = tableNames[i] + "-" + tableNames[j];
                         if (processedPairs.IndexOf(tablePair) > -1) break;
-                        DataRow[] fk = dsSchema.Tables["Foreign_Keys"].Select("PK_TABLE_NAME='" + tableNames[j] + "' AND FK_TABLE_NAME='" + tableNames[i] + "'");
+                        DataRow[] fk = dsSchema.Tables["Foreign_Keys"].Select("PK_TABLE_NAME='" + tableNames[j].Replace("'", "''") + "' AND FK_TABLE_NAME='" + tableNames[i].Replace("'", "''") + "'");
                         if (fk != null && fk.Length > 0) {
                             processedPairs.Add(tablePair);
                             string child = tableNames[j];
@@ -848,7 +851,9 @@ namespace myOleDbExpress {
                     lvi.Selected = al.Contains(lvi.Text);
                 }
             }
-            catch { }
+            catch(Exception ex) {
+                MessageBox.Show(ex.Message, null, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
 
         private void invertSelectionToolStripMenuItem_Click(object sender, EventArgs e) {
@@ -945,12 +950,12 @@ namespace myOleDbExpress {
                     frm.tbTableName.Text = CurrentTableName;
                     // Columns are added in ORDINAL_POSITION order so the dialog matches the table
                     // layout.
-                    foreach(DataRow dr in dsSchema.Tables["Columns"].Select("TABLE_NAME='" + CurrentTableName + "'", "ORDINAL_POSITION")) {
+                    foreach(DataRow dr in dsSchema.Tables["Columns"].Select("TABLE_NAME='" + CurrentTableName.Replace("'", "''") + "'", "ORDINAL_POSITION")) {
                         ColumnDefRow cdr = frm.DataSetTableDef.ColumnDef.AddColumnDefRow(
                             dr["COLUMN_NAME"].ToString(), "", (bool)dr["IS_NULLABLE"], "");
                         SetTypeAndLength(cdr, dr, dsSchema);
                     }
-                    DataRow[] pk = dsSchema.Tables["Primary_Keys"].Select("TABLE_NAME='" + CurrentTableName + "'");
+                    DataRow[] pk = dsSchema.Tables["Primary_Keys"].Select("TABLE_NAME='" + CurrentTableName.Replace("'", "''") + "'");
                     // Only a single-column primary key is carried into the dialog.
                     if(pk.Length == 1) {
                         frm.comboBoxPK.Text = pk[0]["COLUMN_NAME"].ToString();
@@ -1017,7 +1022,7 @@ namespace myOleDbExpress {
                 string procName = listViewProcedures.SelectedItems[0].Text;
                 // The list shows names without the ";1" suffix, so it is appended to match the
                 // schema rows.
-                DataRow[] pps = dsSchema.Tables["Procedure_Parameters"].Select("PROCEDURE_NAME='" + procName + ";1'", "ORDINAL_POSITION");
+                DataRow[] pps = dsSchema.Tables["Procedure_Parameters"].Select("PROCEDURE_NAME='" + procName.Replace("'", "''") + ";1'", "ORDINAL_POSITION");
                 FormSPparams frmSPp = new FormSPparams();
                 frmSPp.Text = "Execute procedure " + procName;
                 string returnType = "";

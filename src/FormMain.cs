@@ -125,7 +125,9 @@ namespace myOleDbExpress
 							// For "[oledb]", "; comment", "Provider=X", connStr is "Provider=X".
 							if (f.ReadLine() != "[oledb]")
 								throw new ApplicationException("Unsupported UDL file, [oledb] expected.");
-							do connStr = f.ReadLine(); while (connStr.StartsWith(";"));
+							do connStr = f.ReadLine(); while (connStr != null && connStr.StartsWith(";"));
+							if (connStr == null)
+								throw new ApplicationException("Unsupported UDL file, connection string expected.");
 						}
 						break;
 					case ".mdb":

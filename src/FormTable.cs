@@ -221,8 +221,8 @@ namespace myOleDbExpress
                 else if (dlg2.FilterIndex < 5)
                 {
                     FormInsertScriptOptions fopts = FormInsertScriptOptions.PublicInstance;
-                    // Needs dsSchema, which only the table constructor sets.
-                    fopts.SetupSortForTable(dsSchema.Tables["Columns"].Select("TABLE_NAME='" + tablename + "'"));
+                    // Only the table constructor sets dsSchema; a query's window offers no sort column.
+                    fopts.SetupSortForTable(dsSchema == null ? null : dsSchema.Tables["Columns"].Select("TABLE_NAME='" + tablename.Replace("'", "''") + "'"));
                     if (fopts.ShowDialog() == DialogResult.OK)
                     {
                         try
@@ -263,7 +263,7 @@ namespace myOleDbExpress
             List<string> identityColumnNames = new List<string>();
             try
             {
-                foreach (DataRow r in dsSchema.Tables["Identity_Columns"].Select("TABLE_NAME='" + tablename + "'"))
+                foreach (DataRow r in dsSchema.Tables["Identity_Columns"].Select("TABLE_NAME='" + tablename.Replace("'", "''") + "'"))
                 {
                     identityColumnNames.Add(r["COLUMN_NAME"].ToString());
                 }
@@ -336,7 +336,7 @@ namespace myOleDbExpress
                                 case "System.Double":
                                     // Going through decimal avoids exponent notation, e.g. 1E-05
                                     // becomes 0.00001. Values beyond decimal range throw.
-                                    sw.Write(Convert.ToDecimal(reader.GetDouble(i)).ToString(System.Globalization.NumberFormatInfo.InvariantInfo)); // invariant decimal number
+                                    sw.Write(Convert.ToDecimal(reader.GetValue(i)).ToString(System.Globalization.NumberFormatInfo.InvariantInfo)); // invariant decimal number
                                     break;
                                 case "System.Decimal":
                                     sw.Write(Convert.ToDecimal(reader.GetDecimal(i)).ToString(System.Globalization.NumberFormatInfo.InvariantInfo)); // invariant decimal number
@@ -386,7 +386,7 @@ namespace myOleDbExpress
             List<string> identityColumnNames = new List<string>();
             try
             {
-                foreach (DataRow r in dsSchema.Tables["Identity_Columns"].Select("TABLE_NAME='" + dt.TableName + "'"))
+                foreach (DataRow r in dsSchema.Tables["Identity_Columns"].Select("TABLE_NAME='" + dt.TableName.Replace("'", "''") + "'"))
                 {
                     identityColumnNames.Add(r["COLUMN_NAME"].ToString());
                 }
@@ -656,7 +656,7 @@ namespace myOleDbExpress
                             List<DataColumn> fkCols = new List<DataColumn>();
                             // Sorted by FK_NAME so all rows of one multi-column key sit together.
                             // A relation is closed each time the name changes.
-                            foreach (DataRow r in dsSchema.Tables["Foreign_keys"].Select("PK_TABLE_NAME='" + tablename + "'", "FK_NAME"))
+                            foreach (DataRow r in dsSchema.Tables["Foreign_keys"].Select("PK_TABLE_NAME='" + tablename.Replace("'", "''") + "'", "FK_NAME"))
                             {
                                 try
                                 {
@@ -696,7 +696,7 @@ namespace myOleDbExpress
                             // Only a table shown by itself and with a foreign key gets its own style:
                             // Mono's grid shows no child relations for a style that brings its columns,
                             // and fails to go to a child list that has a style of its own.
-                            if (dataGrid.TableStyles[tablename] == null && tablename == member && dsSchema.Tables["Foreign_keys"].Select("FK_TABLE_NAME='" + tablename + "'").Length > 0)
+                            if (dataGrid.TableStyles[tablename] == null && tablename == member && dsSchema.Tables["Foreign_keys"].Select("FK_TABLE_NAME='" + tablename.Replace("'", "''") + "'").Length > 0)
                             {
                                 // find out parent tables
                                 List<string> undefinedFK = new List<string>();
@@ -707,7 +707,7 @@ namespace myOleDbExpress
                                 {
                                     try
                                     {
-                                        DataRow[] fk = dsSchema.Tables["Foreign_keys"].Select("FK_TABLE_NAME='" + tablename + "' AND FK_COLUMN_NAME='" + col.ColumnName + "'");
+                                        DataRow[] fk = dsSchema.Tables["Foreign_keys"].Select("FK_TABLE_NAME='" + tablename.Replace("'", "''") + "' AND FK_COLUMN_NAME='" + col.ColumnName.Replace("'", "''") + "'");
 
                                         DataGridColumnStyle scs;
                                         if (col.DataType == typeof(bool))
@@ -1032,13 +1032,13 @@ namespace myOleDbExpress
                             if (sr.Peek() == (int)'\n' || sr.Peek() == (int)'\r')
                                 sr.Read();
                             // The last field of a row is converted here, not at a delimiter. Rows
-                            // with fewer fields than columns reuse values left in data from the
-                            // previous row.
+                            // with fewer fields than columns leave the rest of the row empty.
                             data[column] = ConvFromString(sb.ToString(), dt.Columns[column].DataType);
                             sb.Length = 0;
                             column = 0;
-                            // Rows.Add copies the values, so data can be reused for the next row.
+                            // Rows.Add copies the values, so data is cleared and reused for the next row.
                             dt.Rows.Add(data);
+                            Array.Clear(data, 0, data.Length);
                             line++;
                             break;
                         default:

@@ -43,9 +43,10 @@ namespace myOleDbExpress
             string FilterTableName = (TableName ?? "").Replace("'", "''");
             // Sorting by ORDINAL_POSITION keeps declared column order.
             List<DataRow> TableColumns = dataTable.Select("TABLE_NAME='" + FilterTableName + "'", "ORDINAL_POSITION").ToList();
-            List<DataRow> TablePrimaryKey = dataTable2.Select("TABLE_NAME='" + FilterTableName + "'").ToList();
+            // Key columns in key order; a single one is marked on its column, several make a table constraint.
+            List<DataRow> TablePrimaryKey = dataTable2.Select("TABLE_NAME='" + FilterTableName + "'", "ORDINAL").ToList();
             string PrimaryKeyName = "";
-            if (TablePrimaryKey.Count > 0)
+            if (TablePrimaryKey.Count == 1)
             {
                 PrimaryKeyName = TablePrimaryKey[0]["COLUMN_NAME"].ToString();
             }
@@ -61,6 +62,10 @@ namespace myOleDbExpress
                 {
                     sqls.Append(" PRIMARY KEY ");
                 }
+            }
+            if (TablePrimaryKey.Count > 1)
+            {
+                sqls.Append(",\r\n\tPRIMARY KEY ([" + string.Join("], [", TablePrimaryKey.Select(r => r["COLUMN_NAME"].ToString())) + "])");
             }
             return sqls.Append("\r\n)").ToString();
 

@@ -72,6 +72,8 @@ namespace myOleDbExpress.AD
 			iInfo.apwzAttributeNames = System.IntPtr.Zero;
 
 			objectPicker.Initialize(ref iInfo);
+			// Initialize keeps its own copy of the scopes, so their block is freed here.
+			System.Runtime.InteropServices.Marshal.FreeHGlobal(pScopes);
 			return objectPicker;
 		}
 		private myOleDbExpress.AD.ADObject[] ProcessSelections(IDataObject dataObj)
@@ -117,9 +119,8 @@ namespace myOleDbExpress.AD
 					for (int i = 0; i < num; i++)
 					{
 						myOleDbExpress.AD.DS_SELECTION sel = (myOleDbExpress.AD.DS_SELECTION)Marshal.PtrToStructure(ptr, typeof(myOleDbExpress.AD.DS_SELECTION));
-						// Releases the strings the native entry owns after they have been copied
-						// into sel, so each entry is read exactly once.
-						Marshal.DestroyStructure(ptr, typeof(myOleDbExpress.AD.DS_SELECTION));
+						// The entry's strings lie inside the selection list's block, so none is
+						// freed on its own.
 						ptr = ptr + Marshal.SizeOf(typeof(myOleDbExpress.AD.DS_SELECTION));
 						data[i] = default(myOleDbExpress.AD.ADObject);
 						data[i].Name = sel.pwzName;

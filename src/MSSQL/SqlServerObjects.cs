@@ -54,7 +54,7 @@ namespace myOleDbExpress.MSSQL
         System.Data.OleDb.OleDbConnection conn;
         TreeNode databasesNode;
         TreeNode loginsNode;
-        private static SqlOpenFileDialog sfod;
+        private SqlOpenFileDialog sfod;
         #endregion
 
         #region private
@@ -152,6 +152,8 @@ namespace myOleDbExpress.MSSQL
                         }
                         catch
                         {
+                            // A failed read leaves the reader open, and the command runs no other query until it is closed.
+                            reader.Close();
                             node.Nodes.Remove(usersNode);
                             node.ImageIndex = node.SelectedImageIndex = 7;
                         }
@@ -200,8 +202,8 @@ namespace myOleDbExpress.MSSQL
             {
                 try
                 {
-                    // The file dialog is static and built once, so its last directory is kept
-                    // between attaches and shared by all instances of this form.
+                    // The file dialog is built once for this window and its connection, so its last
+                    // directory is kept between attaches.
                     if (sfod == null)
                     {
                         sfod = new SqlOpenFileDialog(conn, 1);
@@ -753,7 +755,7 @@ namespace myOleDbExpress.MSSQL
         private void mainShrink_Click(object sender, EventArgs e)
         {
             // The wait cursor is set before the selection check, and the "Select database first"
-            // path returns without setting it back.
+            // path sets it back before it returns.
             this.Cursor = Cursors.WaitCursor;
             string asDbName;
             try
@@ -769,6 +771,7 @@ namespace myOleDbExpress.MSSQL
             }
             catch
             {
+                this.Cursor = Cursors.Default;
                 MessageBox.Show("Select database first", "", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
@@ -1097,8 +1100,13 @@ namespace myOleDbExpress.MSSQL
 
         private void databaseInfoToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // Takes the text of whatever node is selected; the menu item is shown for any node but
-            // the Databases root.
+            // The menu item is shown for any node but the Databases root; only a database node
+            // names a database.
+            if (treeViewObjects.SelectedNode == null || treeViewObjects.SelectedNode.Parent != databasesNode)
+            {
+                MessageBox.Show("Select database first", "", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
             FormDBInfo dbi = new FormDBInfo(conn, treeViewObjects.SelectedNode.Text);
             dbi.ShowDialog(this);
         }

@@ -73,7 +73,7 @@ namespace myOleDbExpress.AD
 
 		/// <summary>
 		/// The selection list as one global block: the item count, the fetched-attribute count
-		/// (none), then the DS_SELECTION entries, whose strings the reader frees.
+		/// (none), then the DS_SELECTION entries.
 		/// </summary>
 		private class SelectionData : IDataObject
 		{

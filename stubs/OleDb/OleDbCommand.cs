@@ -14,6 +14,7 @@ namespace System.Data.OleDb
 		private static readonly Regex blankName = new Regex(@"\G\[\s*\](?!\])");
 		private static readonly Regex counted = new Regex(@"^(\s|--[^\n]*|/\*.*?\*/)*(INSERT|UPDATE|DELETE)\b", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 		private readonly OleDbParameterCollection parameters = new OleDbParameterCollection();
+		private OleDbDataReader reader;
 
 		public OleDbCommand() : this("", null) { }
 		public OleDbCommand(string cmdText) : this(cmdText, null) { }
@@ -49,12 +50,14 @@ namespace System.Data.OleDb
 		{
 			if (Connection == null || Connection.State != ConnectionState.Open)
 				throw new InvalidOperationException("ExecuteReader requires an open and available Connection.");
+			if (reader != null && !reader.IsClosed)
+				throw new InvalidOperationException("There is already an open DataReader associated with this Command which must be closed first.");
 			try
 			{
 				DbDataReader r = Connection.Server != null
 					? Connection.Server.ExecuteReader(this, behavior)
 					: ExecuteOnSqlite(Connection.Sqlite, CommandText, behavior);
-				return r as OleDbDataReader ?? new OleDbDataReader(r);
+				return reader = r as OleDbDataReader ?? new OleDbDataReader(r);
 			}
 			catch (OleDbException) { throw; }
 			catch (Exception ex) { throw new OleDbException(ex.Message, ex) { Source = Connection.Provider }; }

@@ -108,7 +108,8 @@ namespace System.Data.OleDb
 		public override char GetChar(int i) { return Convert.ToChar(GetValue(i)); }
 		public override DateTime GetDateTime(int i) { return Convert.ToDateTime(GetValue(i)); }
 		public override decimal GetDecimal(int i) { return Convert.ToDecimal(GetValue(i)); }
-		public override double GetDouble(int i) { return Convert.ToDouble(GetValue(i)); }
+		// As the real provider's, GetDouble takes a Double column only: on a Single (REAL) column it throws.
+		public override double GetDouble(int i) { return (double)GetValue(i); }
 		public override float GetFloat(int i) { return Convert.ToSingle(GetValue(i)); }
 		public override Guid GetGuid(int i) { return (Guid)GetValue(i); }
 		public override short GetInt16(int i) { return Convert.ToInt16(GetValue(i)); }

@@ -33,7 +33,8 @@ namespace myOleDbExpress.Tests
 						+ "INSERT INTO Customers VALUES (1, 'Bob'), (2, 'Ann  '), (3, 'O''Neil');"
 						+ "CREATE TABLE Orders (Id integer NOT NULL PRIMARY KEY, CustomerId integer REFERENCES Customers(Id), Note varchar(20));"
 						+ "INSERT INTO Orders VALUES (10, 1, 'a;b'), (11, 2, NULL);"
-						+ "CREATE TABLE OrderLines (Id integer PRIMARY KEY, OrderId integer);";
+						+ "CREATE TABLE OrderLines (Id integer PRIMARY KEY, OrderId integer, Qty single);"
+						+ "INSERT INTO OrderLines VALUES (1, 10, 1.5);";
 					cmd.ExecuteNonQuery();
 				}
 			}
@@ -243,6 +244,9 @@ namespace myOleDbExpress.Tests
 			Assert.IsFalse(sortOffered);
 			Assert.That(lines[0], Does.StartWith("INSERT INTO [Customers]"));
 			Assert.That(lines.Last(), Does.StartWith("INSERT INTO [Orders]"));
+			// A single-precision column is written as its decimal number.
+			Select(Tables, "OrderLines");
+			CollectionAssert.AreEqual(new[] { "INSERT INTO [OrderLines] VALUES (1,10,1.5)" }, ExportData(f => Options(f, 2, false, false, "", 0)));
 		}
 
 		FormTable OpenTable(string name)
@@ -263,6 +267,13 @@ namespace myOleDbExpress.Tests
 				"INSERT INTO [Customers] ([Id],[Name]) VALUES (2,'Ann')",
 				"INSERT INTO [Customers] ([Id],[Name]) VALUES (1,'Bob')",
 				"INSERT INTO [Customers] ([Id],[Name]) VALUES (3,'O''Neil')" }, File.ReadAllLines(file));
+			// The window of a query's result exports its rows the same way.
+			Field<RichTextBox>("textBoxSQL").Text = "SELECT Id, Name FROM Customers WHERE Id = 1";
+			TestUtil.Click(fdb, "tsiExecute_Click");
+			FormTable query = Application.OpenForms.OfType<FormTable>().Last();
+			TestUtil.WithDialogs(() => TestUtil.Click(query, "exportToolStripMenuItem_Click"),
+				TestUtil.FileDialog(file = Path.Combine(dir, "q.sql"), 4), TestUtil.Fill(f => Options(f, 2, true, false, "", 0)));
+			CollectionAssert.AreEqual(new[] { "INSERT INTO [selected_data_from_query] ([Id],[Name]) VALUES (1,'Bob')" }, File.ReadAllLines(file));
 		}
 
 		[Test]
@@ -299,6 +310,10 @@ namespace myOleDbExpress.Tests
 			Clipboard.SetDataObject(data);
 			TestUtil.Call(ft, "dataGrid_KeyDown", ft, ctrlV);
 			CollectionAssert.AreEqual(new[] { "Dan", "Eve", "Fay" }, dt.Select("Id > 3", "Id").Select(r => r["Name"]).ToArray());
+			// A row with fewer fields leaves the rest empty, not the row before's values.
+			Clipboard.SetText("8\tIda\r\n9\r\n");
+			TestUtil.Call(ft, "dataGrid_KeyDown", ft, ctrlV);
+			Assert.IsTrue(dt.Select("Id = 9").Single().IsNull("Name"));
 			Clipboard.SetText("7\tGus\r\nseven\tHal\r\n");
 			var msgs = TestUtil.WithDialogs(() => TestUtil.Call(ft, "dataGrid_KeyDown", ft, ctrlV), TestUtil.Press("OK"));
 			StringAssert.StartsWith("Unable to import data [line 2, column 1]", msgs[0]);

@@ -153,6 +153,13 @@ namespace myOleDbExpress.Tests
 				f => { Ctl<ListView>(f, "listViewFiles").Items.Cast<ListViewItem>().First(i => i.Text == Path.GetFileName(mdf)).Selected = true; TestUtil.Press("Open")(f); },
 				TestUtil.Fill(f => ((FormSqlAttachDb)f).textBoxDbName.Text = "   "), TestUtil.Press("OK"));
 			Assert.AreEqual("An object or column name is missing or empty.", texts[2]);
+			// A second server window's attach browses through that window's own connection.
+			using (var second = (SqlServerObjects)Activator.CreateInstance(typeof(SqlServerObjects), Conn("master")))
+			{
+				object browsed = null;
+				TestUtil.WithDialogs(() => TestUtil.Click(second, "attachDb_Click"), f => { browsed = TestUtil.Get<object>(f, "conn"); TestUtil.Press("Cancel")(f); });
+				Assert.AreSame(TestUtil.Get<object>(second, "conn"), browsed);
+			}
 		}
 
 		[Test]
@@ -296,7 +303,7 @@ namespace myOleDbExpress.Tests
 		[Test]
 		public void ExportStructureWritesScriptsThatRun()
 		{
-			NewDatabase("Shop", ShopSchema);
+			NewDatabase("Shop", ShopSchema + "\nGO\nCREATE TABLE Line (a int NOT NULL, b int NOT NULL, PRIMARY KEY (a, b))");
 			Export("structureToLocalSqlScriptsToolStripMenuItem_Click");
 			string table = File.ReadAllText(Path.Combine(folder, "Item.sql"));
 			StringAssert.Contains("CREATE VIEW Cheap", File.ReadAllText(Path.Combine(folder, "Cheap.sql")));
@@ -308,6 +315,10 @@ namespace myOleDbExpress.Tests
 			Assert.Catch<DbException>(() => Sql("Copy", "INSERT INTO Item (id, name) VALUES (7, N'Again')"), "primary key");
 			Assert.Catch<DbException>(() => Sql("Copy", "INSERT INTO Item (id) VALUES (8)"), "NOT NULL");
 			Assert.AreEqual(1.25m, Convert.ToDecimal(Sql("Copy", "SELECT price FROM Item")));
+			// A key of two columns holds the pair: the same a with another b is taken, the same pair is not.
+			Sql("Copy", File.ReadAllText(Path.Combine(folder, "Line.sql")));
+			Sql("Copy", "INSERT INTO Line (a, b) VALUES (1, 1)\r\nINSERT INTO Line (a, b) VALUES (1, 2)");
+			Assert.Catch<DbException>(() => Sql("Copy", "INSERT INTO Line (a, b) VALUES (1, 2)"), "primary key");
 		}
 
 		[Test]

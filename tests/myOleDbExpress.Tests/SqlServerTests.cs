@@ -250,10 +250,13 @@ namespace myOleDbExpress.Tests
 		[Test]
 		public void ServerTreeShowsDatabasesUsersAndLoginsAndOpensADatabase()
 		{
-			Run("master", "EXEC master.dbo.sp_grantlogin N'" + Environment.UserName + "'");
+			Run("master", "EXEC master.dbo.sp_grantlogin N'" + Environment.UserName + "'\r\nCREATE DATABASE [broken]");
+			// A user without a SID makes its database's users unreadable: that database is marked, the rest still loads.
+			Run("broken", "INSERT INTO sysusers (uid, name, isntuser, isntgroup, issqlrole, SID, hasdbaccess) VALUES (7, N'nosid', 0, 0, 0, NULL, 1)");
 			SqlServerObjects so = Manage();
 			Assert.AreEqual(new[] { "Databases", "Logins" }, TestUtil.Get<TreeView>(so, "treeViewObjects").Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
 			Assert.AreEqual(1, Node(so, "Databases", "shop").ImageIndex);
+			Assert.AreEqual(7, Node(so, "Databases", "broken").ImageIndex);
 			Assert.IsNull(Node(so, "Databases", "master"));
 			Assert.AreEqual(5, Node(so, "Databases", "shop", "Users", "bob").ImageIndex);
 			Assert.IsInstanceOf<SqlDbUser>(Node(so, "Databases", "shop", "Users", "bob").Tag);
