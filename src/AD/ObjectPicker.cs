@@ -101,7 +101,7 @@ namespace myOleDbExpress.AD
 			formatetc.tymed = 1u;
 			dataObj.GetData(ref formatetc, ref stg);
 			// The selection list arrives as an HGLOBAL. It must be locked to get a readable
-			// pointer, and the finally block unlocks it even if a read throws.
+			// pointer, and the finally block unlocks and releases it even if a read throws.
 			IntPtr hGlobal = myOleDbExpress.AD.PInvoke.GlobalLock(stg.hGlobal);
 			try
 			{
@@ -134,15 +134,18 @@ namespace myOleDbExpress.AD
 			finally
 			{
 				myOleDbExpress.AD.PInvoke.GlobalUnlock(hGlobal);
+				myOleDbExpress.AD.PInvoke.ReleaseStgMedium(ref stg);
 			}
 			return data;
 		}
 	}
 	/// <summary>
-	/// Lock and unlock calls for the HGLOBAL that holds the picker's selection list.
+	/// Lock, unlock and release calls for the HGLOBAL that holds the picker's selection list.
 	/// </summary>
 	public class PInvoke
 	{
+		[System.Runtime.InteropServices.DllImport("ole32.dll")]
+		public static extern void ReleaseStgMedium(ref STGMEDIUM pmedium);
 		[System.Runtime.InteropServices.DllImport("Kernel32.dll")]
 		public static extern IntPtr GlobalLock(IntPtr hMem);
 		[System.Runtime.InteropServices.DllImport("Kernel32.dll")]
