@@ -145,7 +145,7 @@ namespace myOleDbExpress.MSSQL
                                 }
                                 else
                                 {
-                                    userNode.ImageIndex = userNode.SelectedImageIndex = 5;
+                                    userNode.ImageIndex = userNode.SelectedImageIndex = sqlUserIndex;
                                 }
                             }
                             reader.Close();
@@ -183,7 +183,7 @@ namespace myOleDbExpress.MSSQL
                         }
                         else
                         {
-                            loginNode.ImageIndex = loginNode.SelectedImageIndex = 5;
+                            loginNode.ImageIndex = loginNode.SelectedImageIndex = sqlUserIndex;
                         }
                     }
                     reader.Close();
@@ -614,7 +614,7 @@ namespace myOleDbExpress.MSSQL
                         // users nor groups, so it picks sp_droplogin; Windows logins and groups go
                         // to sp_revokelogin instead. Changing the image numbering in
                         // RefreshObjects changes this choice.
-                        if (treeViewObjects.SelectedNode.ImageIndex == 5)
+                        if (treeViewObjects.SelectedNode.ImageIndex == sqlUserIndex)
                         {
                             cmd.CommandText = "USE [master]\r\nEXEC sp_droplogin N'" + userName.Replace("'", "''") + "'";
                         }
