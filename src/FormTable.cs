@@ -1029,7 +1029,7 @@ namespace myOleDbExpress
                             sr.Read();
                             // Treats "\r\n", "\n\r", "\r" and "\n" each as one row break. A blank
                             // line still adds a row, built from an empty last field.
-                            if (sr.Peek() == (int)'\n' || sr.Peek() == (int)'\r')
+                            if (sr.Peek() == '\n' || sr.Peek() == '\r')
                                 sr.Read();
                             // The last field of a row is converted here, not at a delimiter. Rows
                             // with fewer fields than columns leave the rest of the row empty.

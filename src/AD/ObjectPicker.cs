@@ -9,7 +9,7 @@ namespace myOleDbExpress.AD
 		{
 			IDataObject ppdoSelections = null;
 			IDsObjectPicker objectPicker = this.Initialize();
-			((IDsObjectPicker)objectPicker).InvokeDialog(parentHandle, out ppdoSelections);
+			objectPicker.InvokeDialog(parentHandle, out ppdoSelections);
 			// Returns null when the dialog is cancelled, when ppdoSelections stays null, or when
 			// no object was picked.
 			return this.ProcessSelections(ppdoSelections);

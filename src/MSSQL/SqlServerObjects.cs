@@ -190,7 +190,7 @@ namespace myOleDbExpress.MSSQL
                 }
                 finally
                 {
-                    if (cmd != null) ((IDisposable)cmd).Dispose();
+                    cmd.Dispose();
                 }
             }
             loginsNode.Expand();
@@ -825,7 +825,7 @@ namespace myOleDbExpress.MSSQL
                             List<string> logFileName = new List<string>();
                             while (rd.Read())
                             {
-                                logFileName.Add(rd["name"].ToString().TrimEnd((char[])null));
+                                logFileName.Add(rd["name"].ToString().TrimEnd(null));
                             }
                             rd.Close();
                             foreach (string item in logFileName)
