@@ -191,34 +191,34 @@ namespace myOleDbExpress
 
         private void exportToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            SaveFileDialog dlg2 = new SaveFileDialog();
-            dlg2.Filter = "XML - all data as elements|*.xml"
+            SaveFileDialog saveFileDialog = new SaveFileDialog();
+            saveFileDialog.Filter = "XML - all data as elements|*.xml"
                 + "|XML - all data as attributes|*.xml"
                 + "|XML - first column as attribute, rest as element|*.xml"
                 + "|SQL - sql script|*.sql"
                 + "|CSV - comma delimited|*.csv"
                 + "|CSV - tab delimited|*.csv";
-            dlg2.FileName = tablename;
+            saveFileDialog.FileName = tablename;
             // The SQL script is preselected. FilterIndex is one-based: 1 to 3 are XML, 4 is SQL, 5
             // and 6 are delimited text.
-            dlg2.FilterIndex = 4;
-            if (dlg2.ShowDialog() == DialogResult.OK)
+            saveFileDialog.FilterIndex = 4;
+            if (saveFileDialog.ShowDialog() == DialogResult.OK)
             {
-                if (dlg2.FilterIndex <= 3)
+                if (saveFileDialog.FilterIndex <= 3)
                 {
                     foreach (DataColumn col in tmpDS.Tables[tablename].Columns)
                     {
                         // Sets the mapping on the table itself, so the choice stays until the next
                         // export.
-                        col.ColumnMapping = dlg2.FilterIndex == 2 ? MappingType.Attribute : MappingType.Element;
+                        col.ColumnMapping = saveFileDialog.FilterIndex == 2 ? MappingType.Attribute : MappingType.Element;
                     }
-                    if (dlg2.FilterIndex == 3)
+                    if (saveFileDialog.FilterIndex == 3)
                     {
                         tmpDS.Tables[tablename].Columns[0].ColumnMapping = MappingType.Attribute;
                     }
-                    tmpDS.WriteXml(dlg2.FileName, XmlWriteMode.IgnoreSchema);
+                    tmpDS.WriteXml(saveFileDialog.FileName, XmlWriteMode.IgnoreSchema);
                 }
-                else if (dlg2.FilterIndex < 5)
+                else if (saveFileDialog.FilterIndex < 5)
                 {
                     FormInsertScriptOptions fopts = FormInsertScriptOptions.PublicInstance;
                     // Only the table constructor sets dsSchema; a query's window offers no sort column.
@@ -228,7 +228,7 @@ namespace myOleDbExpress
                         try
                         {
                             DataTable dt = tmpDS.Tables[tablename];
-                            using (StreamWriter sw = new StreamWriter(dlg2.FileName, false, fopts.SelectedEncoding))
+                            using (StreamWriter sw = new StreamWriter(saveFileDialog.FileName, false, fopts.SelectedEncoding))
                             {
                                 WriteTableDataAsInsertScript(sw, dt, dsSchema, fopts);
                             }
@@ -241,16 +241,16 @@ namespace myOleDbExpress
                 }
                 else
                 {
-                    using (StreamWriter sw = new StreamWriter(dlg2.FileName, false, Encoding.Default))
+                    using (StreamWriter sw = new StreamWriter(saveFileDialog.FileName, false, Encoding.Default))
                     {
-                        if (dlg2.FilterIndex == 6)
+                        if (saveFileDialog.FilterIndex == 6)
                             ExportDelimitedText(sw, '\t', tmpDS.Tables[tablename].Select());
                         else
                             ExportDelimitedText(sw, ';', tmpDS.Tables[tablename].Select());
                     }
                 }
             }
-            dlg2.Dispose();
+            saveFileDialog.Dispose();
         }
 
         public static void WriteTableDataAsInsertScript(StreamWriter sw, OleDbDataReader reader, DataSet dsSchema, FormInsertScriptOptions fopts, string tablename, ProgressBar progressBar)

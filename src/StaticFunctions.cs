@@ -28,8 +28,8 @@ namespace myOleDbExpress
             {
                 conn.Open();
             }
-            DataTable dataTable = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Columns, new object[0]);
-            DataTable dataTable2 = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Primary_Keys, new object[0]);
+            DataTable dtColumns = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Columns, new object[0]);
+            DataTable dtPrimaryKeys = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Primary_Keys, new object[0]);
 
             DataSet dsTypes = new DataSet();
             dsTypes.Tables.Add(conn.GetOleDbSchemaTable(OleDbSchemaGuid.Provider_Types, new object[0]));
@@ -42,9 +42,9 @@ namespace myOleDbExpress
             // null name filters on an empty string.
             string FilterTableName = (TableName ?? "").Replace("'", "''");
             // Sorting by ORDINAL_POSITION keeps declared column order.
-            List<DataRow> TableColumns = dataTable.Select("TABLE_NAME='" + FilterTableName + "'", "ORDINAL_POSITION").ToList();
+            List<DataRow> TableColumns = dtColumns.Select("TABLE_NAME='" + FilterTableName + "'", "ORDINAL_POSITION").ToList();
             // Key columns in key order; a single one is marked on its column, several make a table constraint.
-            List<DataRow> TablePrimaryKey = dataTable2.Select("TABLE_NAME='" + FilterTableName + "'", "ORDINAL").ToList();
+            List<DataRow> TablePrimaryKey = dtPrimaryKeys.Select("TABLE_NAME='" + FilterTableName + "'", "ORDINAL").ToList();
             string PrimaryKeyName = "";
             if (TablePrimaryKey.Count == 1)
             {

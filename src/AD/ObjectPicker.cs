@@ -108,15 +108,15 @@ namespace myOleDbExpress.AD
 				IntPtr ptr = hGlobal;
 				// The first 32-bit value is the number of picks. With zero picks, data stays null,
 				// the same result as a cancelled dialog.
-				int num = Marshal.ReadInt32(ptr);
-				if (num > 0)
+				int count = Marshal.ReadInt32(ptr);
+				if (count > 0)
 				{
-					data = new myOleDbExpress.AD.ADObject[num];
+					data = new myOleDbExpress.AD.ADObject[count];
 					// Skips the two 32-bit counts at the start of the selection list, the item
 					// count and the fetched-attribute count, so ptr lands on the first
 					// DS_SELECTION.
 					ptr = ptr + Marshal.SizeOf(typeof(uint)) * 2;
-					for (int i = 0; i < num; i++)
+					for (int i = 0; i < count; i++)
 					{
 						myOleDbExpress.AD.DS_SELECTION sel = (myOleDbExpress.AD.DS_SELECTION)Marshal.PtrToStructure(ptr, typeof(myOleDbExpress.AD.DS_SELECTION));
 						// The entry's strings lie inside the selection list's block, so none is
